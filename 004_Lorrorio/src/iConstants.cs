@@ -1,0 +1,11 @@
+/// <summary>
+/// XMLFile is resolved once, when the class is first used, from XMLFileName and the system root
+/// folder.
+/// </summary>
+internal static class iConstants
+{
+    internal static string XMLWebpage = "http://www.vendor.example/wp-content/help/fn/xmlfunctions.xml";
+    internal static string XMLFileName = "xmlFunctions.xml";
+    internal static string XMLFile = Lorrorio.Core.Utility.Files.QualifyPath(XMLFileName, Lorrorio.Core.Folders.System.Root);
+    internal static string AllCategoriesTitle = "All Categories";
+}

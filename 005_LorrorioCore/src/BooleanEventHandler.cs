@@ -1,0 +1,7 @@
+namespace Lorrorio.Core
+{
+    /// <summary>
+    /// Event callback that carries a single bool value.
+    /// </summary>
+    public delegate void BooleanEventHandler(bool value);
+}

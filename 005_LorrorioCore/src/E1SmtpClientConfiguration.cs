@@ -1,4 +1,5 @@
 using Lorrorio.Core.Utility;
+using Lorrorio.Core.Net;
 
 
 namespace Lorrorio.Core {

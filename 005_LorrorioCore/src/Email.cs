@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Mail;
 using Ionic.Zip;
+using Lorrorio.Core.Net;
 
 namespace Lorrorio.Core
 {

@@ -407,7 +407,7 @@ namespace Lorrorio.Core {
         /// </summary>
         public static ReturnCode WriteEntry(EntryType type, string appTitle, string assemblyId, string className, string method, string line, string infoState)
         {
-            iLog.WriteEntry(type, appTitle, assemblyId, className, method, line, infoState);
+            iLog.WriteEntry((Coreless.Log.DailyLogger.EntryType)type, appTitle, assemblyId, className, method, line, infoState);
             return ReturnCode.Success;
         }
 
@@ -423,7 +423,7 @@ namespace Lorrorio.Core {
             {
                 // A failure while writing the log is swallowed into Fail, so logging never throws
                 // back into the caller.
-                var logContent = iLog.AddEntry(type, App.ShortTitle, f, info);
+                var logContent = iLog.AddEntry((Coreless.Log.DailyLogger.EntryType)type, App.ShortTitle, f, info);
 
                 // notify log listeners
                 zzNotifyLogListeners(logContent);

@@ -325,7 +325,7 @@ namespace Lorrorio.Core
             {
                 UNC.epdPathType pathType = UNC.PathType(logicalPath);
 
-                if (pathType == UNC.epdPathType.NoPath || pathType == UNC.epdPathType.UNCPath) { return string.Empty; }
+                if (pathType == UNC.epdPathType.InvalidPath || pathType == UNC.epdPathType.UNCPath) { return string.Empty; }
 
                 // The first call passes no real buffer and a size of zero so the API reports the
                 // size it needs through bufferLen with ERROR_MORE_DATA.

@@ -78,7 +78,7 @@ namespace Lorrorio.Core.Net
                 // The Substring call throws for content shorter than 10 characters. The catch
                 // below then turns that into an empty result.
                 Log.Trace(file, "encrypted", encryptedString.Substring(0, 10) + "...");
-                var result = Encryption.Decrypt.RijndaelBase64(encryptedString, mCryptKey);
+                var result = Utility.Encryption.Decrypt.RijndaelBase64(encryptedString, mCryptKey);
                 return result;
             }
             catch (Exception x)

@@ -38,6 +38,7 @@ namespace Lorrorio.Core.LogMonitor
     {
       StopListening();
       mFileWatcher.Dispose();
+      GC.SuppressFinalize( this );
     }
 
 
@@ -140,9 +141,9 @@ namespace Lorrorio.Core.LogMonitor
           // Later change reads resume from the current end of the file.
           mLastReadPosition = fs.Position;
 
-          // Scans backwards a byte at a time and stops at offset 90. Each step reads one byte and
-          // steps back again, moving one byte toward the start.
-          for ( long i = mLastReadPosition; i >= 90; i-- )
+          // Scans backwards a byte at a time down to the start; the header row, having no newline
+          // before it, is never kept. Each step reads one byte and steps back again.
+          for ( long i = mLastReadPosition; i > 0; i-- )
           {
             fs.Seek( -1, SeekOrigin.Current );
             var b = fs.ReadByte();

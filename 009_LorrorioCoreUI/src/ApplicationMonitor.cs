@@ -121,7 +121,7 @@ namespace Lorrorio.CoreUI
             if (mLaunchSpamSuppressor.IsElapsed)
                 mLaunchSpamSuppressor.Reset(1500);
             else
-                return 1;
+                return ReturnCode.Cancel;
 
             string path = CoreLogMonitorPath;
             if (!System.IO.File.Exists(path))

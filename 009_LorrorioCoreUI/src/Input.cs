@@ -36,7 +36,7 @@ namespace Lorrorio.CoreUI
                         text = loForm.TextValue;
                         return 0;
                     }
-                    return 1;
+                    return ReturnCode.Cancel;
                 }
             }
             catch (Exception exb)
@@ -66,7 +66,7 @@ namespace Lorrorio.CoreUI
                         text = loForm.TextValue;
                         return 0;
                     }
-                    return 1;
+                    return ReturnCode.Cancel;
                 }
             }
             catch (Exception exb)
@@ -83,7 +83,7 @@ namespace Lorrorio.CoreUI
                 {
                     if (loInput.ShowDialog() != DialogResult.OK)
                     {
-                        return 1;
+                        return ReturnCode.Cancel;
                     }
                     text = loInput.Input;
                     return 0;
@@ -106,7 +106,7 @@ namespace Lorrorio.CoreUI
                 {
                     if (loInput.ShowDialog() != DialogResult.OK)
                     {
-                        return 1;
+                        return ReturnCode.Cancel;
                     }
                     password = loInput.Input;
                     return 0;

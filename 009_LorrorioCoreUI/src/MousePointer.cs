@@ -19,6 +19,7 @@ namespace Lorrorio.CoreUI
         private const int WM_MBUTTONDOWN = 0x207;
         private const int WM_MBUTTONUP = 0x208;
         private const int WM_MBUTTONDBLCLK = 0x209;
+        internal const int WM_CONTEXTMENU = 0x7B;
 
         private static Control dummyControl;
 

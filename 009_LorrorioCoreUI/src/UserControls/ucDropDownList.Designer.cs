@@ -29,7 +29,7 @@ namespace Lorrorio.CoreUI.UserControls
 		private void InitializeComponent()
 		{
 			this.txtDisplay = new System.Windows.Forms.TextBox();
-			this.tlpDropDownList = new Lorrorio.CoreUI.NoFlickerTableLayoutPanel();
+			this.tlpDropDownList = new Lorrorio.CoreUI.UserControls.NoFlickerTableLayoutPanel();
 			this.cboDropList = new System.Windows.Forms.ComboBox();
 			this.cmdEllipses = new System.Windows.Forms.Button();
 			this.SuspendLayout();

@@ -29,7 +29,7 @@ namespace Lorrorio.CoreUI.UserControls
 		private void InitializeComponent()
 		{
             this.components = new System.ComponentModel.Container();
-            this.tlp = new Lorrorio.CoreUI.NoFlickerTableLayoutPanel();
+            this.tlp = new Lorrorio.CoreUI.UserControls.NoFlickerTableLayoutPanel();
             this.txtSearchFilter = new Lorrorio.CoreUI.CueTextBox();
             this.pictureBox1 = new System.Windows.Forms.PictureBox();
             this.tlp.SuspendLayout();

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using Lorrorio.CoreUI.Controls;
 using Lorrorio.CoreUI.UserControls.Menus;
 using Lorrorio.Core.Collections;
-using Lorrorio.Core.SystemCore.Windows;
+using Lorrorio.Core.Utility;
 using Lorrorio.Coreless;
 
 namespace Lorrorio.CoreUI.UserControls.ListView

@@ -9,9 +9,9 @@ namespace Lorrorio.CoreUI.UserControls.Menus
 {
     public class ListViewContextMenu : StandardContextMenu
     {
-        protected ListView mListView;
+        protected System.Windows.Forms.ListView mListView;
         
-        public ListViewContextMenu(ListView listview)
+        public ListViewContextMenu(System.Windows.Forms.ListView listview)
             : base(listview)
         {
             Log.Trace();

@@ -29,8 +29,8 @@ namespace Lorrorio.CoreUI.UserControls.Menus
         protected abstract void OnCopyContentAndHeadingClicked(object sender, System.EventArgs e);
 
 
-        private ToolStripMenuItem mOpenSubmenu = new ToolStripMenuItem("&Open", Resources.Forward);
-        private ToolStripMenuItem mCopySubmenu = new ToolStripMenuItem("&Copy", Resources.Copy);
+        private ToolStripMenuItem mOpenSubmenu = new ToolStripMenuItem("&Open", Properties.Resources.Forward);
+        private ToolStripMenuItem mCopySubmenu = new ToolStripMenuItem("&Copy", Properties.Resources.Copy);
         
         
         protected virtual string[] FileExtensionsToIgnore { get; set; } = new string[] {
@@ -399,13 +399,13 @@ namespace Lorrorio.CoreUI.UserControls.Menus
         {
             if (target.StartsWith("http", StringComparison.OrdinalIgnoreCase))
             {
-                return Resources.www;
+                return Properties.Resources.www;
             }
             else 
             { 
                 if (Directory.Exists(target))
                 {
-                    return Resources.FileOpen;
+                    return Properties.Resources.FileOpen;
                 }
                 else if (File.Exists(target)) //icon extractions takes time (about 10-20mS so only do it if necessary
                 {

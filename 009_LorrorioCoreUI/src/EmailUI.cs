@@ -15,7 +15,7 @@ namespace Lorrorio.CoreUI
             try
             {
                 MousePointer.BeginTask();
-                using (var f = new frmEmail(clientConfig))
+                using (var f = new frmEmail(clientConfig) { From = from, To = to, CC = cc, Subject = subject, Body = messageBody, Attachments = attachments ?? new string[0] })
                 {
                     // Only OK counts as sent; any other dialog result, including Abort or None,
                     // returns CANCEL.

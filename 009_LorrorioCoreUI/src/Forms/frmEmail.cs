@@ -75,6 +75,8 @@ namespace Lorrorio.CoreUI.Forms
             {
                 MousePointer.BeginTask();
                 Send();
+                if (From != CurrentUser.Email && new Notifications.UpdateEmailFromAddressNotificationMessage(this).Show() == DialogResult.Yes)
+                    CurrentUser.Email = From;
                 Close(DialogResult.OK, false);
             }
             catch (Exception ex)
@@ -114,7 +116,6 @@ namespace Lorrorio.CoreUI.Forms
         protected override void Send()
         {
             string zipArchive;
-            CurrentUser.Email = From;
             Email.SendDiagnostics(out zipArchive, From, CC, Subject, Body, Attachments);
         }
     }

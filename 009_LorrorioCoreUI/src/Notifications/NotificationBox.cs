@@ -185,7 +185,7 @@ namespace Lorrorio.CoreUI.Notifications
         private void frmNotify_FormClosing(object sender, FormClosingEventArgs e)
         {
             // If the user clicks the "X" button, treat that as a "No" response
-            if (e.CloseReason == CloseReason.UserClosing)
+            if (e.CloseReason == CloseReason.UserClosing && mResponse == DialogResult.None)
             {
                 // Cancelling the close keeps the form alive; cmdNo_Click then records No and hides
                 // it, which ends ShowDialog.

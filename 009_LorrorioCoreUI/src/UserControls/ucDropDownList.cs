@@ -70,11 +70,12 @@ namespace Lorrorio.CoreUI.UserControls
             if (this.mList == null) { this.mList = new Dictionary<string, ListItem>(); }
             // Index is the position the caption is about to take in the combo, because both
             // collections get exactly one entry here.
+            // Items without a key get a random Guid key, kept in the item so Sort can rebuild the list.
+            if (string.IsNullOrEmpty(key)) { key = Guid.NewGuid().ToString(); }
             li.Initialize(this.mList.Count, key, caption, tag, item);
             // A duplicate key makes Add throw before the caption reaches the combo, so the two
-            // collections stay in step. Items without a key get a random Guid key.
-            if (!string.IsNullOrEmpty(key)) { mList.Add(key, li); }
-            else { mList.Add(Guid.NewGuid().ToString(), li); }
+            // collections stay in step.
+            mList.Add(key, li);
             this.cboDropList.Items.Add(caption);
             return li;
         }
@@ -268,8 +269,9 @@ namespace Lorrorio.CoreUI.UserControls
 		public void RemoveItem(object indexKey)
 		{
 			// The combo entry goes first, while this[indexKey] can still find the item's Index.
-			this.cboDropList.Items.RemoveAt(this[indexKey].Index);
-			this.mList.Remove(Convert.ToString(indexKey));
+			var li = this[indexKey];
+			this.cboDropList.Items.RemoveAt(li.Index);
+			this.mList.Remove(li.Key);
 			this.zzReIndex();
 		}
 

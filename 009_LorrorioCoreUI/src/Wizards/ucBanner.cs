@@ -6,7 +6,7 @@ namespace Lorrorio.CoreUI.Wizards
 {
     /// <summary>
     /// The wizard's header: the step strip, with an optional decoration (a logo, say) docked to its
-    /// right. Its preferred height is the strip's minimum height, or the decoration's if taller.
+    /// right. Its preferred size is the strip's minimum size, widened and heightened by the decoration.
     /// </summary>
     public class ucBanner : UserControl
     {
@@ -23,7 +23,7 @@ namespace Lorrorio.CoreUI.Wizards
         public void Initialize(NavSteps steps)
         {
             mStrip.InitializeSteps(steps);
-            PerformLayout();
+            Parent?.PerformLayout();
         }
 
         public Control Decoration
@@ -43,9 +43,9 @@ namespace Lorrorio.CoreUI.Wizards
 
         public override Size GetPreferredSize(Size proposedSize)
         {
-            int height = mStrip.MinimumSize.Height;
-            if (mDecoration != null) height = Math.Max(height, mDecoration.Height);
-            return new Size(proposedSize.Width, height);
+            Size size = mStrip.MinimumSize;
+            if (mDecoration == null) return size;
+            return new Size(size.Width + mDecoration.Width, Math.Max(size.Height, mDecoration.Height));
         }
     }
 }

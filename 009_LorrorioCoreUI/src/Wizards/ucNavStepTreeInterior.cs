@@ -11,13 +11,13 @@ namespace Lorrorio.CoreUI.Wizards
 	/// <summary>
 	/// ucNavStepTree class.
 	/// </summary>
-	internal class ucNavStepTreeInterior : UserControl
+	internal class ucNavStepTree : UserControl
 	{
 		#region Constructors
 		/// <summary>
 		/// Constructor
 		/// </summary>
-		public ucNavStepTreeInterior()
+		public ucNavStepTree()
 		{
 			this.Disposed += UcNavStepTree_Disposed;
 			this.SetStyle(ControlStyles.AllPaintingInWmPaint, true);

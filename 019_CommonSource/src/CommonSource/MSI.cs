@@ -5,6 +5,7 @@ using Lorrorio.Coreless;
 using Lorrorio.Core;
 using Lorrorio.Core.Utility;
 using Lorrorio.Deployments;
+using State = Lorrorio.Core.State;
 
 namespace CommonSource
 {

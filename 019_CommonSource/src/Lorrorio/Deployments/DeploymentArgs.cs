@@ -62,10 +62,10 @@ namespace Lorrorio.Deployments
                 {
                     var legacyArgs = Environment.GetCommandLineArgs();
 
-                    // Skips the executable path plus 2 characters, assuming the path is wrapped in
-                    // quotes; with no quotes the first argument character is lost. A command line
-                    // shorter than that throws and yields an empty string.
-                    return UpgradeLegacyInstallerArgs().Substring(legacyArgs[0].Length + 2);
+                    // Skips the executable path, and its quotes when it is wrapped in them. A
+                    // command line shorter than that throws and yields an empty string.
+                    var cmdLine = UpgradeLegacyInstallerArgs();
+                    return cmdLine.Substring(legacyArgs[0].Length + (cmdLine.StartsWith("\"") ? 2 : 0));
                 }
                 catch (ArgumentOutOfRangeException)
                 {

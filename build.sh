@@ -4,6 +4,7 @@ set -e
 cd "$(dirname "$0")"
 ROOT=$PWD
 dotnet build Lorrorio.sln -nologo -v q -clp:ErrorsOnly
+stubs/win32/build.sh
 source ./env.sh
 RUNNER=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 set +e

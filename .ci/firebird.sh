@@ -11,7 +11,7 @@ export FIREBIRD=$DIR FIREBIRD_LOCK=$DIR/lock FIREBIRD_TMP=$DIR
 if ! (exec 3<>/dev/tcp/127.0.0.1/$PORT) 2>/dev/null; then
   mkdir -p "$DIR"
   cd "$DIR"
-  for f in plugins intl lib UDF firebird.msg plugins.conf fbintl.conf; do [ -e "$f" ] || ln -s "$LIB/$f" "$f"; done
+  for f in plugins intl lib UDF firebird.msg plugins.conf; do [ -e "$f" ] || ln -s "$LIB/$f" "$f"; done
   printf 'RemoteServicePort = %s\nRemoteBindAddress = 127.0.0.1\nSecurityDatabase = %s/security3.fdb\nDatabaseAccess = Full\nIpcName = LORRORIO_FB\n' "$PORT" "$DIR" > firebird.conf
   : > databases.conf
   [ -f security3.fdb ] || isql-fb -q >/dev/null <<SQL

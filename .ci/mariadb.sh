@@ -10,7 +10,7 @@ ME=$(id -un)
 if ! mariadb-admin --no-defaults --socket="$SOCK" -u "$ME" ping >/dev/null 2>&1; then
   mkdir -p "$DIR"
   [ -d "$DIR/data/mysql" ] || mariadb-install-db --no-defaults --user="$ME" --datadir="$DIR/data" --skip-test-db >"$DIR/install.log" 2>&1
-  (setsid mariadbd --no-defaults --user="$ME" --datadir="$DIR/data" --socket="$SOCK" --port="$PORT" \
+  (setsid /usr/sbin/mariadbd --no-defaults --user="$ME" --datadir="$DIR/data" --socket="$SOCK" --port="$PORT" \
     --bind-address=127.0.0.1 --pid-file="$DIR/mysqld.pid" --log-error="$DIR/error.log" </dev/null >/dev/null 2>&1 &)
   for i in $(seq 1 60); do
     mariadb-admin --no-defaults --socket="$SOCK" -u "$ME" ping >/dev/null 2>&1 && break

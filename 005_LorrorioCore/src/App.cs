@@ -257,7 +257,7 @@ namespace Lorrorio.Core
 
             void zzPerformOneTimeUpgrades()
             {
-                if (!ShouldPerformOneTimeUpgrades) return;
+                if (!ShouldPerformOneTimeUpgrades && !string.IsNullOrEmpty(LastVersion)) return;
 
                 LastVersion = CurrentVersion;
             }
@@ -267,8 +267,8 @@ namespace Lorrorio.Core
                 get
                 {
                     var lastVersion = LastVersion;
-                    // On a first-ever run LastVersion is empty, so no upgrade runs and it is never
-                    // written here.
+                    // On a first-ever run LastVersion is empty, so no upgrade runs; it is then
+                    // recorded by zzPerformOneTimeUpgrades.
                     if (string.IsNullOrEmpty(lastVersion)) return false;
 
                     return lastVersion.CompareVersion(CurrentVersion) == CompareResult.Less;

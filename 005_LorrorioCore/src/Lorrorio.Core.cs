@@ -236,6 +236,9 @@ namespace Lorrorio.Core {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void TraceConsumeEvent(object source) { var eventName = new StackFrame(1).GetMethod().Name; if (ShouldTraceEvent(eventName)) zzTrace(new iStackFrameInfo(Assembly.GetCallingAssembly().GetName()), "Consuming event " + Log.Source(source) + "." + eventName); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void TraceConsumeEvent(object source, string eventName)
         {
             if (!ShouldTraceEvent(eventName))

@@ -25,7 +25,8 @@ namespace Lorrorio.Core.LogMonitor
     }
     ~LogMonitor()
     {
-      Dispose();
+      // The watcher may be finalized already, so only the handler is let go here.
+      StopListening();
     }
 
 

@@ -74,12 +74,13 @@ namespace Lorrorio.Coreless
 
     public static string ProgramFiles32
     {
-      get { return Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86); }
+      // Where the platform has no such folder (mono), the variable Windows defines for it is read.
+      get { var path = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86); return path.Length > 0 ? path : Environment.GetEnvironmentVariable("ProgramFiles(x86)") ?? ""; }
     }
 
     public static string ProgramFiles64
     {
-      get { return Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles); }
+      get { var path = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles); return path.Length > 0 ? path : Environment.GetEnvironmentVariable("ProgramFiles") ?? ""; }
     }
 
     public static string System

@@ -35,9 +35,9 @@ namespace Lorrorio.Excel {
                     excelApp = activeWorkbook.Application;
                 }
                 if (excelApp == null){
-                    // With no application given, one is started via its COM class id, as the
-                    // comment above says, instead of the interop class.
-                    Type type = Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046"));
+                    // With no application given, one is started through Activator, as the comment
+                    // above says, from its class, as mono activates no COM class id.
+                    Type type = typeof(Excel.Application);
                     excelApp = (Excel.Application)Activator.CreateInstance(type);
                 }
                 excelInfo.Add("Excel Folder", HTMLHelper.LocalFileLink(excelApp.Path));
@@ -53,9 +53,9 @@ namespace Lorrorio.Excel {
                 // information is unavailable.
                 excelInfo.Add("Excel information is not available in this context.", "");
             }  finally {
-                // The application object is released here in every case, including one supplied by
-                // the caller, so callers should not rely on their reference after this call.
-                if (excelApp != null) {
+                // A COM application object is released here in every case, including one supplied
+                // by the caller, so callers should not rely on their reference after this call.
+                if (excelApp != null && System.Runtime.InteropServices.Marshal.IsComObject(excelApp)) {
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(excelApp);
                 }
             }

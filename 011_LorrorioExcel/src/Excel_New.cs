@@ -14,7 +14,6 @@ namespace Lorrorio.Excel
     // Office Object Library PIA Assemblies
     using Microsoft.Office.Core;
     using Excel = Microsoft.Office.Interop.Excel;
-    using Microsoft.Vbe.Interop;
     using System.Text.RegularExpressions;
 
     public class Excel_New
@@ -600,7 +599,7 @@ namespace Lorrorio.Excel
           {
             // Logging can be turned off for callers that expect failures, but tracing mode logs
             // regardless.
-            if (logErrors || State.IsTracing)
+            if (logErrors || Lorrorio.Core.State.IsTracing)
             {
               Log.Exception(ex, "path", path);
             }

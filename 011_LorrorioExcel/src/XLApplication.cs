@@ -36,7 +36,7 @@ namespace Lorrorio.Excel
             {
                 // Attaches to the instance registered in the running object table, which is the
                 // one this method treats as topmost.
-                object excel = Marshal.GetActiveObject("Excel.Application");
+                object excel = Excel.Application.GetActiveObject();
                 return (Excel.Application)excel;
             }
             catch (Exception)
@@ -46,9 +46,9 @@ namespace Lorrorio.Excel
                 Log.Trace("Could not get an existing instance; creating a new one");
                 try
                 {
-                    // Creates the application by its class ID rather than by ProgID; on failure
-                    // the error is logged and null is returned.
-                    Type excelType = Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046"));
+                    // Creates the application from its class, as mono activates no COM class ID; on
+                    // failure the error is logged and null is returned.
+                    Type excelType = typeof(Excel.Application);
                     return (Excel.Application)Activator.CreateInstance(excelType);
                 }
                 catch(Exception ex)

@@ -153,7 +153,7 @@ namespace Lorrorio.Excel
             {
                 // Lists only the instance in the running object table; none running throws, is
                 // logged, and returns an empty string.
-                app = Marshal.GetActiveObject("Excel.Application") as Excel.Application;
+                app = Excel.Application.GetActiveObject() as Excel.Application;
                 if (null == app)
                     return workbooks;
 
@@ -176,7 +176,7 @@ namespace Lorrorio.Excel
             }
             finally
             {
-                if (app != null)
+                if (app != null && Marshal.IsComObject(app))
                     Marshal.ReleaseComObject(app);
             }
 

@@ -26,10 +26,11 @@ namespace Lorrorio.Paris
 namespace Lorrorio.Paris
 {
 	/// <summary>
-	/// Selects standard or custom descriptions; values start at 1.
+	/// Selects standard or custom descriptions; cdmDefault (0) defers to the collection's mode.
 	/// </summary>
 	public enum epCustomDescMode
 	{
+		cdmDefault = 0,
 		cdmStandard = 1,
 		cdmCustom = 2
 	}

@@ -261,9 +261,7 @@ namespace Lorrorio.Paris
 					}
 
 					loDictionary = new cDictionary();
-					// The caller's name, not the qualified path, is passed on, so the extension
-					// and folder added above apply only to the existence check.
-					liRetNum = loDictionary.Initialize(svDictionaryFile, bvLoadDetailsOnDemand);
+					liRetNum = loDictionary.Initialize(lsDictionary, bvLoadDetailsOnDemand);
 
 					// orDictionary is left untouched unless loading succeeds.
 					if (liRetNum == ReturnCode.Success)
@@ -314,8 +312,7 @@ namespace Lorrorio.Paris
 				try
 				{
 
-					slCommandLine = Files.QualifyPath("TSOBJECT.EXE", SystemDirectory)
-							+ " " + Str.Quote(svMacroFile, "\"");
+					slCommandLine = Str.Quote(svMacroFile, "\"");
 
 					if (svUser.Length > 0)
 					{
@@ -327,7 +324,7 @@ namespace Lorrorio.Paris
 						}
 					}
 
-					OS.Shell(slCommandLine);
+					OS.Shell(Files.QualifyPath("TSOBJECT.EXE", SystemDirectory), slCommandLine);
 
 					// Always returns 0 once the process is started; the macro's own result is not
 					// reported.

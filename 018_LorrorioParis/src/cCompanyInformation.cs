@@ -3,7 +3,6 @@ using Lorrorio.Core;
 using Lorrorio.Core.Data;
 using Lorrorio.Core.Utility;
 using Lorrorio.Data.Connection;
-using Lorrorio.Core.OperatingSystem.Windows;
 
 namespace Lorrorio.Paris
 {

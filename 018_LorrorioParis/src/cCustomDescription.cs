@@ -1,10 +1,7 @@
 using Lorrorio.Core;
 using Lorrorio.Core.Collections;
-using Lorrorio.Core.OperatingSystem.Windows;
 using Lorrorio.Core.Utility;
-using Lorrorio.Data.MsSql;
 using Lorrorio.Paris;
-using Lorrorio.Paris.Constants;
 using System;
 using System.Text;
 
@@ -153,10 +150,10 @@ namespace Lorrorio.Paris
 				StringBuilder buf = new StringBuilder();
 				if(ompSections.Count > 1) 
 				{
-					for (int ili=ompSections.Count,iii=1; iii<=ili; iii++)
+					for (int ili=ompSections.Count,iii=0; iii<ili; iii++)
 					{
 						buf.Append(new string('#', ompSections[iii].Size));
-						if (iii < ompSections.Count) { buf.Append(ompSections[iii].Separator); }
+						if (iii < ompSections.Count - 1) { buf.Append(ompSections[iii].Separator); }
 					}
 				}
 				else { buf = new StringBuilder(new string('#', Size)); }
@@ -322,16 +319,16 @@ namespace Lorrorio.Paris
 				// first, make sure it hasn't already been formatted.
 				if (this.IsFormatted(svValue)) return svValue;
 
-				// Here the end position is the length itself and Substring takes ilStart directly.
-				// For example, with 9 characters and a last section of size 4, this takes
-				// Substring(5, 4), the last four characters.
-				ilPrevStart = svValue.Length;
+				// As in Validate, positions are one-based and ilPrevStart starts one past the end. For
+				// example, with 9 characters and a last section of size 4, this takes Substring(5, 4),
+				// the last four characters.
+				ilPrevStart = svValue.Length + 1;
 
 				for(iliSection=Sections.Count-1; iliSection>=0; iliSection--)
 				{
 					cCustomDescSection section	= Sections[iliSection];
 					zzFindSubstringBoundsR2L(ilPrevStart, section.Size, out ilStart, out ilLen);
-					slSectionValue				= svValue.Substring(ilStart, ilLen);
+					slSectionValue				= svValue.Substring(ilStart - 1, ilLen);
 					// Each section is put in front of what has been built so far, so the result is
 					// assembled right to left, and each section's own separator follows it.
 					slFormattedValue			= section.FormatValue(slSectionValue) + section.Separator + slFormattedValue;

@@ -45,7 +45,7 @@ namespace Lorrorio.Paris
         public string ConvertText(string text)
         {
 
-            int llStart = 0;
+            int llStart = -1;
             int llSection = 0;
             string slTokenID = string.Empty;
             string slDescKey = string.Empty;
@@ -72,9 +72,9 @@ namespace Lorrorio.Paris
                     // The token id includes its leading "%", so the whole token, such as "%12", is
                     // replaced.
                     slText = Str.ReplaceSubString(slText, llStart, slTokenID.Length, slDescSection);
-                    // The search resumes after the inserted text, so the inserted description is
-                    // not scanned for tokens.
-                    llStart = llStart + slDescSection.Length;
+                    // llStart is left on the last character inserted, so the search resumes right
+                    // after it and the inserted description is not scanned for tokens.
+                    llStart = llStart + slDescSection.Length - 1;
                 }
 
             }
@@ -142,7 +142,7 @@ namespace Lorrorio.Paris
 
                     // A "%" not followed by at least one digit is not a token, and the loop goes
                     // on to the next "%".
-                    if (Str.IsIntegral(tokenID))
+                    if (Str.IsIntegral(tokenID.Replace(".", "")))
                     {
                         //We need to gather the % and add it to our lsTokenID string so that we pass %[Number]
                         //instead of [Number].  This is needed later when getting the actual custom description.
@@ -161,8 +161,9 @@ namespace Lorrorio.Paris
         /// <returns></returns>
         private string zzGetTokenID(string text, int start)
         {
-            // Collects the run of consecutive digits starting at start. It stops at the first
-            // non-digit or at the end of the text, and returns empty when no digit follows.
+            // Collects the run of consecutive digits, with one '.' before a section number, starting
+            // at start ("12.3" of "%12.3"). It stops at the first other character or at the end of
+            // the text, and returns empty when no digit follows.
             string tokenID = string.Empty;
             char loCh;
             while (true)
@@ -170,7 +171,7 @@ namespace Lorrorio.Paris
                 if (start >= text.Length)
                     break;
                 loCh = text.ToCharArray()[start];
-                if (!(loCh >= '0' && loCh <= '9') || (loCh == '.' && Str.CountStrInstances(tokenID, ".") == 0))
+                if (!((loCh >= '0' && loCh <= '9') || (loCh == '.' && Str.CountStrInstances(tokenID, ".") == 0)))
                 {
                     break;
                 }
@@ -381,7 +382,7 @@ namespace Lorrorio.Paris
 
                 var ovSection = new cCustomDescSection();
                 ovSection.Initialize(customDesc, ivsection, size, description, svDescSection, svSeparator);
-                skey = "%" + customDesc.Number + "." + ovSection;
+                skey = "%" + customDesc.Number + "." + ivsection;
 
                 Lorrorio.Core.Log.Trace("description", description, "slSectionKey", skey);
                 customDesc.Sections.Add(skey, ovSection);
@@ -584,7 +585,7 @@ namespace Lorrorio.Paris
                     {
                         var loSection = new cCustomDescSection();
                         loSection.Initialize(loCustDesc, 1, loCustDesc.Size, loCustDesc.GetDescription(epCustomDescMode.cdmCustom), loCustDesc.GetDescription(epCustomDescMode.cdmStandard), "");
-                        loCustDesc.Sections.Add(loCustDesc.Number + ".1", loSection);
+                        loCustDesc.Sections.Add("%" + loCustDesc.Number + ".1", loSection);
                     }
                 }
 

@@ -106,7 +106,7 @@ namespace Lorrorio.Paris
 					return ReturnCode.Ok;
 				}
 
-				database = new cDatabase();
+				database = new cDatabase(connection);
 
 				var rc = database.InitializeDb(Application, dbName);
 				
@@ -176,6 +176,7 @@ namespace Lorrorio.Paris
 
 				using(var controlFile = new wFile(controlFileFullName))
 				{
+					controlFile.OpenFile();
 					// -1 so we read AT the offset.
 					CompanyName = controlFile.ByteArrayToAscii(controlFile.ReadAllBytes(), fileOffset - 1, 33);
 				}

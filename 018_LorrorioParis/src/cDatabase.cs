@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Lorrorio.Core;
 using Lorrorio.Core.Utility;
-using Lorrorio.Core.OperatingSystem.Windows;
+using Lorrorio.Core.Collections;
 using Lorrorio.Coreless;
 using Lorrorio.Data.Connection;
 

@@ -302,12 +302,11 @@ namespace Lorrorio.Paris
         } // Initialize
 
         /// <summary>
-        /// i is always 0, so this takes the first ListItemCount items of the given string. Two
-        /// units are used per item.
+        /// Takes ListItemCount items of the given string after the first i. Two units are used per
+        /// item.
         /// </summary>
-        internal ReturnCode InitList(string srItemData)
+        internal ReturnCode InitList(string srItemData, int i)
         {
-            int i = 0;
             string u = iCommand.ExtractStrSubset (srItemData, (i * 2) + 1, (this.ListItemCount * 2), "\x00");
 
             return this.zzoListItems().Initialize(u, this.ListItemCount);

@@ -174,6 +174,7 @@ namespace Lorrorio.Paris
             {
                 using (var file = new wFile(this.mDictionaryFile)) 
                 {
+                    file.OpenFile();
                     return this.ReadFieldData(file);
                 }
             }
@@ -286,8 +287,8 @@ namespace Lorrorio.Paris
         } // ReadListInfo
         
         /// <summary>
-        /// Every drop-list or option field gets the same item string. InitList always reads from
-        /// its start, so the fields do not take separate slices.
+        /// Every drop-list or option field takes its items from the item string after those of the
+        /// fields before it.
         /// </summary>
         private ReturnCode ReadItems(string svItemData)
         {
@@ -296,12 +297,14 @@ namespace Lorrorio.Paris
             {
                 ReturnCode vReturn = 0;
                 cDictFields fields = this.zzoFields();
+                int items = 0;
                 foreach (cDictField field in fields)
                 {
                     if (field.DataType == cDictField.epdTSDataType.eDropList || field.DataType == cDictField.epdTSDataType.eOptionButton)
                     {
                         
-                        vReturn = field.InitList(svItemData);
+                        vReturn = field.InitList(svItemData, items);
+                        items += field.ListItemCount;
                         if (vReturn != 0)
                             return vReturn;
                     }

@@ -94,9 +94,8 @@ namespace Lorrorio.Paris
                         break;
                     }
 
-                    // Fields is indexed with the stored value unchanged, and duplicate names are
-                    // skipped.
-                    string k = ovRecord.Fields[mFields[j]].FieldName;
+                    // The stored value is 1-based and Fields 0-based; duplicate names are skipped.
+                    string k = ovRecord.Fields[mFields[j] - 1].FieldName;
                     if (!zzoFields().Exists(k))
                         zzoFields().Add(k);
                 }

@@ -2,7 +2,6 @@ using System;
 using Lorrorio.Core;
 using Lorrorio.Core.Collections;
 using Lorrorio.Core.Utility;
-using Lorrorio.Core.Timing;
 using Lorrorio.Data;
 using Lorrorio.Coreless;
 

@@ -11,7 +11,7 @@ namespace Lorrorio.Paris
         }
 
         /// <summary>
-        /// The items are built in order from the same data string, each by its 0-based position.
+        /// The items are built in order from the same data string, each by its 1-based position.
         /// </summary>
         internal ReturnCode Initialize(string srData, int yvItemCount)
         {
@@ -24,7 +24,7 @@ namespace Lorrorio.Paris
                 for (j = 0; j <= loopTo; j++)
                 {
                     item = new cDictListItem();
-                    ret = item.Initialize(srData, j);
+                    ret = item.Initialize(srData, j + 1);
                     if (ret != ReturnCode.Success)
                         return ret;
                     Add(item);

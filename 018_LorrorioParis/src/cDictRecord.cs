@@ -210,6 +210,7 @@ namespace Lorrorio.Paris
                 // after reading.
                 using (wFile file = new wFile(smDictionaryFile))
                 {
+                    file.OpenFile();
                     return ReadFieldData(file);
                 }
             }
@@ -258,12 +259,12 @@ namespace Lorrorio.Paris
                 // This must run after every field is added, because it reads Fields by position.
                 AssignPKFields();
 
-                foreach (var field in zzoFields())
+                foreach (cDictField field in zzoFields())
                 {
                     // Hidden fields that belong to the primary key are made visible again.
                     if ((field.Flags & cDictField.epdFieldFlags.eIsHidden) == 0)
                         continue;
-                    if (zzoKeys()[1].Fields.Exists(field.FieldName))
+                    if (zzoKeys()[0].Fields.Exists(field.FieldName))
                     {
                         // Subtraction clears the flag here only because the check above ensures
                         // the bit is set.
@@ -303,7 +304,7 @@ namespace Lorrorio.Paris
             if (zzoKeys().Count == 0)
                 return;
 
-            idx = ompKeys[1];
+            idx = ompKeys[0];
 
             if (idx is null)
                 return;
@@ -335,6 +336,7 @@ namespace Lorrorio.Paris
         {
             // fill in the list values
             cDictField field = null;
+            int items = 0;
             int fldCnt = zzoFields().Count;
             if (fldCnt == 0)
                 return ReturnCode.Success;
@@ -346,7 +348,8 @@ namespace Lorrorio.Paris
                     field = ompFields[j];
                     if (field.DataType == cDictField.epdTSDataType.eDropList || field.DataType == cDictField.epdTSDataType.eOptionButton || field.DataType == cDictField.epdTSDataType.eList)
                     {
-                        ReturnCode ret = field.InitList(svItemData);
+                        ReturnCode ret = field.InitList(svItemData, items);
+                        items += field.ListItemCount;
                         if (ret != ReturnCode.Success)
                             return ret;
                     }

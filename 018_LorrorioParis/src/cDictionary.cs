@@ -2,7 +2,6 @@ using System;
 using Lorrorio.Core;
 using Lorrorio.Core.Collections;
 using Lorrorio.Core.Utility;
-using Lorrorio.Core.Timing;
 using Lorrorio.Data;
 using Lorrorio.Coreless;
 
@@ -137,12 +136,12 @@ namespace Lorrorio.Paris
                     int lvRecordFirstField = 1;
                     int lvRecordComputes = 0;
 
-                    // headers
+                    // headers, each with its own field count at +44
                     for (int headerIndex = 0; headerIndex < this.mHeaderCount; headerIndex++)
                     {
                         cDictHeader dgc_DataHeader = this.zzoHeaders().Add();
                         rc = dgc_DataHeader.Initialize(wFile, this.GetPositionOfHeader(headerIndex),
-                            ref lvRecordComputes, ref lvFieldOrdinal, bvLoadDetailsOnDemand, dictionaryFilePath, ref lvRecordFirstField, valueListItemData, this.mFieldCount);
+                            ref lvRecordComputes, ref lvFieldOrdinal, bvLoadDetailsOnDemand, dictionaryFilePath, ref lvRecordFirstField, valueListItemData, wFile.ReadInteger(fileContent, this.GetPositionOfHeader(headerIndex) + 44));
                         if (rc != ReturnCode.NoError)
                             return rc;
                     }
@@ -170,7 +169,7 @@ namespace Lorrorio.Paris
                         return rc;
 
                     //----------------------------------
-                    foreach (var dataRecord in this.zzoRecords())
+                    foreach (cDictRecord dataRecord in this.zzoRecords())
                     {
                         rc = dataRecord.InitializeKeys();
                         if (rc != ReturnCode.NoError)
@@ -223,9 +222,7 @@ namespace Lorrorio.Paris
             {
                 ReturnCode rc;
                 int index = 0;
-                // The inclusive bound visits mAltKeyCount + 1 entries, index 0 through
-                // mAltKeyCount.
-                for (; index <= this.mAltKeyCount; index++)
+                for (; index < this.mAltKeyCount; index++)
                 {
                     rc = this.ReadAlternateKey(file, fileContent, index, this.GetPositionOfAltKey(index));
                     if (rc != ReturnCode.NoError)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Lorrorio.Core;
 using Lorrorio.Core.Collections;
 using Lorrorio.Core.Utility;
-using Lorrorio.Core.OperatingSystem.Windows;
 
 namespace Lorrorio.Paris
 {

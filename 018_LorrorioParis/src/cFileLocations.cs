@@ -170,6 +170,7 @@ namespace Lorrorio.Paris
 
                 using (var wFile = new wFile(slFileName))
                 {
+                    wFile.OpenFile();
                     while (wFile.IsEndOfFile == false)
                     {
                         string buffer = wFile.ReadLine();
@@ -217,7 +218,7 @@ namespace Lorrorio.Paris
                     // Tokens from the third onward are options. A token with any lower-case letter
                     // is stored as a name; an all-upper-case token is a keyword, and unknown
                     // keywords are ignored.
-                    while (iliName < liCount)
+                    while (iliName <= liCount)
                     {
                         slName = Str.ExtractStrList(buffer, iliName, " ", "\"");
                         if (slName.ToUpper() != slName)

@@ -5,9 +5,6 @@ using Lorrorio.Core;
 using Lorrorio.Core.Collections;
 using Lorrorio.Core.Utility;
 using Microsoft.VisualBasic.CompilerServices;
-using Lorrorio.Data.Collections.Utility;
-using Lorrorio.Data.UP;
-using Lorrorio.Data.OP;
 
 namespace Lorrorio.Paris
 {

@@ -105,7 +105,7 @@ namespace Lorrorio.Paris
 				lslModuleCodes = string.Empty;
 				lnCount = Str.CountStrList(lslLine, " ");
 
-				for (lnIndex = 0; lnIndex < lnCount; lnIndex++)
+				for (lnIndex = 1; lnIndex <= lnCount; lnIndex++)
 				{
 					string lslCode = Str.ExtractStrList(lslLine, lnIndex, " ", "\"");
 					// A token is kept only when upper-casing changes it; all-capital or numeric
@@ -117,10 +117,9 @@ namespace Lorrorio.Paris
 				}
 
 				lvModule = new cModule();
-				// The path is always empty here, so the version info is looked up for an empty
-				// path.
+				// The path is always empty here, so there is no version info to look up.
 				lvModule.Initialize(lslId, lslModuleCodes, "", lslPath,
-					FileVersionInfo.GetVersionInfo(lslPath));
+					string.IsNullOrEmpty(lslPath) ? null : FileVersionInfo.GetVersionInfo(lslPath));
 
 				Add(lvModule);
 

@@ -6,7 +6,6 @@ using System.IO;
 using Microsoft.VisualBasic;
 using Lorrorio.Core;
 using Lorrorio.Core.Utility;
-using Lorrorio.Core.Timing;
 using Lorrorio.Data;
 using Lorrorio.Coreless;
 
@@ -97,8 +96,9 @@ namespace Lorrorio.Paris
                 // relies on that in its handle > 0 test.
                 this.handle = FileSystem.FreeFile();
                 // The file length is passed as the record length. Reading FileLength here also
-                // fills the cached fileLength that ReadAllBytes loops over.
-                FileSystem.FileOpen(this.handle, this.filePath, mode, access, OpenShare.Shared, this.FileLength);
+                // fills the cached fileLength that ReadAllBytes loops over. Output takes write access,
+                // not the default Read.
+                FileSystem.FileOpen(this.handle, this.filePath, mode, mode == OpenMode.Output ? OpenAccess.Write : access, OpenShare.Shared, this.FileLength);
             }
             catch (Exception ex)
             {
@@ -235,8 +235,9 @@ namespace Lorrorio.Paris
             else
             {
                 byte value = 0;
-                // startIndex is a 1-based byte position in the opened binary file.
-                FileSystem.FileGet(this.handle, ref value, startIndex);
+                // startIndex is a 0-based offset, as into the array of ReadAllBytes; file positions
+                // are 1-based.
+                FileSystem.FileGet(this.handle, ref value, startIndex + 1);
                 return value;
             }
         }
@@ -263,8 +264,9 @@ namespace Lorrorio.Paris
             else
             {
                 Char value = '\0';
-                // startIndex is a 1-based byte position in the opened binary file.
-                FileSystem.FileGet(this.handle, ref value, startIndex);
+                // startIndex is a 0-based offset, as into the array of ReadAllBytes; file positions
+                // are 1-based.
+                FileSystem.FileGet(this.handle, ref value, startIndex + 1);
                 return value;
             }
         }

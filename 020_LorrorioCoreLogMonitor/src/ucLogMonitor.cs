@@ -39,8 +39,8 @@ namespace Lorrorio.Core.LogMonitor
 		#region Operational State (for current session)
 			private bool mListening = false;
 			/// <summary>
-			/// Outside that post-search state, this is a 0-based index into mMatchingCells. The
-			/// find bar is always given this value plus one.
+			/// A 0-based index into mMatchingCells. The find bar is always given this value plus
+			/// one.
 			/// </summary>
 			private int mCurrentMatch;
 			private int mTotalMatches;
@@ -291,6 +291,7 @@ namespace Lorrorio.Core.LogMonitor
 				// that call raises reach the grid.
 				AttachHandler();
 				mLogMonitor.AppendExistingAndStartListening();
+				if (!mListening) mLogMonitor.StopListening();  //paused, or not started yet: the existing lines only.
 			}
 
 			private void AttachHandler()
@@ -499,10 +500,10 @@ namespace Lorrorio.Core.LogMonitor
 
 		internal void AppendExistingAndStartListening()
 		{
-			// The mListening guard keeps a second call from starting another timer.
+			// The mListening guard keeps a second call from starting another timer. LoadLogFile has
+			// already loaded the existing lines.
 			if (mListening) return;
-			mLogMonitor.AppendExistingAndStartListening();
-
+			mLogMonitor.StartListening();
 
 			SetListeningState(true);
 			// With mcNone, autoscroll begins on the first tick instead of waiting out the 1500 ms
@@ -623,8 +624,8 @@ namespace Lorrorio.Core.LogMonitor
 
 				//Everytime we search, we want to highlight the first and last (to start off), regardless of what is selected.
 				mCurrentMatch = mTotalMatches = mMatchingCells.Count();
-				if (mCurrentMatch > 0) zzSelectCell(mMatchingCells[mCurrentMatch - 1]);
-				findScroller1.UpdateMatches(mCurrentMatch, mTotalMatches);
+				if (mCurrentMatch > 0) zzSelectCell(mMatchingCells[--mCurrentMatch]);
+				findScroller1.UpdateMatches(mCurrentMatch + 1, mTotalMatches);
 			}
 
 			private void zzShowHideFindBar(bool show)
@@ -742,8 +743,7 @@ namespace Lorrorio.Core.LogMonitor
 						return;
 					}
 
-					// Wraps from the last match, or from the one-past-the-end value left by a
-					// search, back to the first match.
+					// Wraps from the last match back to the first match.
 					if (mCurrentMatch >= mTotalMatches - 1)
 					{
 						mCurrentMatch = 0; //wrap to top

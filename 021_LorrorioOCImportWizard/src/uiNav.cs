@@ -7,9 +7,9 @@ using System.Windows.Forms;
 using Lorrorio.Core;
 using Lorrorio.CoreUI;
 
-namespace Lorrorio.OC.Import.Wizard
+namespace Lorrorio.OC.Import.Wizard.Controls
 {
-	[global::Microsoft.VisualBasic.CompilerServices.DesignerGenerated()]internal class uiNav : UserControl
+	[global::Microsoft.VisualBasic.CompilerServices.DesignerGenerated()]internal class ucNav : UserControl
 	{
 				//UserControl overrides dispose to clean up the component list.
 		[DebuggerNonUserCode()]protected override void Dispose(bool disposing)
@@ -151,26 +151,12 @@ namespace Lorrorio.OC.Import.Wizard
 			this.ResumeLayout(false);
 		}
 				/// <summary>
-				/// erStep is by ref so a listener can redirect the move; setting brCancel to true
+				/// e.Step may be changed by a listener to redirect the move; setting e.Cancel to true
 				/// keeps the current step.
 				/// </summary>
-				internal delegate void BeforeNavigateEventHandler(ref efmdStep erStep, ref bool brCancel);
+				internal delegate void BeforeNavigateEventHandler(object sender, BeforeNavigateEventArgs e);
 
-		internal delegate void AfterNavigateEventHandler();
-
-		/// <summary>
-		/// Values are single bits so a set of steps can be held in one value combined with |. For
-		/// example, the first three steps give 1 | 2 | 4 = 7.
-		/// </summary>
-		internal enum efmdStep
-		{
-			eTypeOfImport = 1,
-			eTypeOfData = 2,
-			eParentRecord = 4,
-			eCustomLayout = 8,
-			eColumns = 16,
-			eValues = 32,
-		}
+		internal delegate void AfterNavigateEventHandler(object sender, EventArgs e);
 
 		[global::System.Runtime.CompilerServices.AccessedThroughProperty("TableLayoutPanel1")] private TableLayoutPanel _TableLayoutPanel1;
 		internal virtual TableLayoutPanel TableLayoutPanel1 {
@@ -422,7 +408,7 @@ namespace Lorrorio.OC.Import.Wizard
 					// null between the check and the call.
 					var _handler = AfterNavigateEvent;
 					if (_handler != null) {
-						_handler();
+						_handler(this, EventArgs.Empty);
 					}
 				}
 			}
@@ -560,7 +546,10 @@ namespace Lorrorio.OC.Import.Wizard
 			}
 			var _handler = BeforeNavigateEvent;
 			if (_handler != null) {
-				_handler(ref erNewStep, ref _cancel);
+				var _args = new BeforeNavigateEventArgs(erNewStep);
+				_handler(this, _args);
+				erNewStep = _args.Step;
+				_cancel = _args.Cancel;
 			}
 			if (_cancel) {
 				functionReturnValue = ReturnCode.eOK_NoAction;
@@ -646,7 +635,7 @@ namespace Lorrorio.OC.Import.Wizard
 			return functionReturnValue;
 		}
 
-		public uiNav()
+		public ucNav()
 		{
 			InitializeComponent();
 			AvailableBackColor = Color.White;

@@ -1,9 +1,9 @@
 using System;
 
-namespace Lorrorio.OC.Import.Wizard
+namespace Lorrorio.OC.Import.Wizard.Controls
 {
     [global::Microsoft.VisualBasic.CompilerServices.DesignerGenerated()]
-    internal partial class uiParentRecord : System.Windows.Forms.UserControl
+    internal partial class ucParentRecord : System.Windows.Forms.UserControl
     {
 
         //UserControl overrides dispose to clean up the component list.
@@ -23,9 +23,9 @@ namespace Lorrorio.OC.Import.Wizard
             }
         }
 
-        internal delegate void SelectCellEventHandler(ref string srAddress);
+        internal delegate void SelectCellEventHandler(object sender, Lorrorio.Excel.PromptForCellAddressEventArgs e);
 
-        internal delegate void ChangeEventHandler();
+        internal delegate void ChangeEventHandler(object sender, EventArgs e);
 
         private SelectCellEventHandler SelectCellEvent;
 
@@ -137,7 +137,7 @@ namespace Lorrorio.OC.Import.Wizard
             // 
             // cmdSelectCell
             // 
-            this.cmdSelectCell.BackgroundImage = global::Lorrorio.OC.Import.Wizard.My.Resources.Resources.CellSelector3;
+            this.cmdSelectCell.BackgroundImage = global::Lorrorio.OC.Import.Wizard.Properties.Resources.CellSelector3;
             this.cmdSelectCell.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
             this.cmdSelectCell.Location = new System.Drawing.Point(321, 20);
             this.cmdSelectCell.Margin = new System.Windows.Forms.Padding(0);

@@ -2,15 +2,16 @@ using System;
 using System.Windows.Forms;
 using Lorrorio.Core;
 using Lorrorio.CoreUI;
+using Lorrorio.Excel;
 
-namespace Lorrorio.OC.Import.Wizard
+namespace Lorrorio.OC.Import.Wizard.Controls
 {
-internal partial class uiParentRecord
+internal partial class ucParentRecord
 {
 
     private string smDestinationCellAddress;
 
-    public uiParentRecord() : base()
+    public ucParentRecord() : base()
     {
         Load += uiParentRecord_Load;
 
@@ -69,7 +70,11 @@ internal string ParentRecord
         // a null.
         var evt = SelectCellEvent;
         if (evt is not null)
-            evt(ref sAddress);
+        {
+            var args = new PromptForCellAddressEventArgs(sAddress);
+            evt(this, args);
+            sAddress = args.Address;
+        }
 
         // Set the index to -1 so we have visual feedback, even if the
         // name selected matches what was previously in the textbox.
@@ -88,7 +93,7 @@ internal string ParentRecord
     {
         var evt = ChangeEvent;
         if (evt is not null)
-            evt();
+            evt(this, EventArgs.Empty);
     }
 
     private void cmdSelectCell_MouseHover(object sender, EventArgs e)

@@ -1,9 +1,9 @@
 using System;
 
-namespace Lorrorio.OC.Import.Wizard;
+namespace Lorrorio.OC.Import.Wizard.Controls;
 
 [global::Microsoft.VisualBasic.CompilerServices.DesignerGenerated()]
-internal partial class uiRecordType : System.Windows.Forms.UserControl
+internal partial class ucRecordType : System.Windows.Forms.UserControl
 {
 
     // UserControl overrides dispose to clean up the component list.
@@ -25,7 +25,7 @@ internal partial class uiRecordType : System.Windows.Forms.UserControl
 
     internal delegate void DoubleClickEventHandler(object sender, System.EventArgs e);
 
-    internal delegate void SelectionChangedEventHandler();
+    internal delegate void SelectionChangedEventHandler(object sender, System.EventArgs e);
 
     private DoubleClickEventHandler DoubleClickEvent;
 

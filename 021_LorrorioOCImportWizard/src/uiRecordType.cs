@@ -4,11 +4,11 @@ using System.Windows.Forms;
 using Lorrorio.Core;
 using Lorrorio.CoreUI;
 
-namespace Lorrorio.OC.Import.Wizard;
+namespace Lorrorio.OC.Import.Wizard.Controls;
 
-internal partial class uiRecordType : System.Windows.Forms.UserControl
+internal partial class ucRecordType : System.Windows.Forms.UserControl
 {
-    public uiRecordType() : base()
+    public ucRecordType() : base()
     {
         Load += uiRecordType_Load;
         Resize += uiRecordType_Resize;
@@ -21,13 +21,17 @@ internal partial class uiRecordType : System.Windows.Forms.UserControl
 
     internal cRecordType SelectedRecordType
     {
+        get { return ListView1.SelectedItems.Count > 0 ? (cRecordType)ListView1.SelectedItems[0].Tag : null; }
         set
         {
             zzSelectRecordType(value);
+            // A selection made in code is not announced later: the caller raises SelectionChanged
+            // itself, and a late one would reopen steps the wizard has moved past.
+            Timer1.Enabled = false;
         }
     }
 
-    internal ReturnCode Initialize(cFileDef ovFileDef)
+    internal ReturnCode Initialize(ImportType ovFileDef)
     {
         ReturnCode initializeRet = default;
         try
@@ -43,7 +47,7 @@ internal partial class uiRecordType : System.Windows.Forms.UserControl
         return initializeRet;
     }
 
-    private void zzInitUI(cFileDef ovFileDef)
+    private void zzInitUI(ImportType ovFileDef)
     {
         var lsv = ListView1;
         lsv.FullRowSelect = true;
@@ -59,7 +63,7 @@ internal partial class uiRecordType : System.Windows.Forms.UserControl
         // A null file definition throws here, and Initialize catches it.
         lscols.Add("Record Types for " + ovFileDef.Title);
 
-        foreach (cRecordType ovRecord in ovFileDef.RecordTypes)
+        foreach (cRecordType ovRecord in ovFileDef.RecordTypes.Values)
             zzAddRecordType(ovRecord);
     }
 
@@ -92,6 +96,15 @@ internal partial class uiRecordType : System.Windows.Forms.UserControl
         ListView1.Dock = DockStyle.Fill;
     }
 
+    // The one column spans the list.
+    private void uiRecordType_Resize(object sender, EventArgs e)
+    {
+        if (ListView1.Columns.Count > 0)
+            ListView1.Columns[0].Width = ListView1.ClientSize.Width;
+    }
+
+    private void uiRecordType_VisibleChanged(object sender, EventArgs e) => uiRecordType_Resize(sender, e);
+
     private void ListView1_DoubleClick(object sender, EventArgs e)
     {
         var evt = DoubleClickEvent;
@@ -112,6 +125,6 @@ internal partial class uiRecordType : System.Windows.Forms.UserControl
         Timer1.Enabled = false;
         var evt = SelectionChangedEvent;
         if (evt is not null)
-            evt();
+            evt(this, EventArgs.Empty);
     }
 }

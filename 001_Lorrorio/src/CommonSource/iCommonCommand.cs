@@ -3,7 +3,6 @@ using Lorrorio.Core;
 
 using Lorrorio.CoreUI;
 using Lorrorio.Core.Net;
-using Lorrorio.Core.Forms;
 using Lorrorio.Core.Folders;
 using Utility = Lorrorio.Core.Utility;
 
@@ -72,7 +71,7 @@ namespace CommonSource
 
             // The page address is looked up only after the offline check, so no lookup happens
             // while offline.
-            string URL = WebInfo.GetAppValue("SupportPage", "URL");
+            string URL = WebInfo.GetAppValue("", "SupportPage", "URL");
             return Utility.OS.Shell(URL);
         }
 

@@ -131,7 +131,7 @@ namespace E1CoreCOM
             {
                 // Attachments are handed over as one legacy string and parsed by the core library
                 // before the diagnostics mail is built.
-                Core.App.AddDiagnosticFilesLegacy(Attachments);
+                Lorrorio.Core.App.AddDiagnosticFilesLegacy(Attachments);
                 return (int)EmailUI.SendDiagnostics(AppVersion);
             }
         }
@@ -147,7 +147,7 @@ namespace E1CoreCOM
                 // number is always returned so callers can rethrow or propagate it.
                 if (!string.IsNullOrEmpty(State))
                     Description += "\tErr=" + Number + ", " + State;
-                Lorrorio.Core.Log.WriteEntry(EntryType.Error, AppTitle, Library, Module, Procedure, "", Description);
+                Lorrorio.Core.Log.WriteEntry(EntryType.Exception, AppTitle, Library, Module, Procedure, "", Description);
                 return Number;
             }
         }
@@ -240,7 +240,7 @@ namespace E1CoreCOM
         {
             lock (mLockObject)
             {
-                Lorrorio.Core.Log.WriteEntry(EntryType.Activity, AppTitle, Library, Module, Procedure, "", Description);
+                Lorrorio.Core.Log.WriteEntry(EntryType.Action, AppTitle, Library, Module, Procedure, "", Description);
             }
         }
 
@@ -253,7 +253,7 @@ namespace E1CoreCOM
             }
             lock (mLockObject)
             {
-                Lorrorio.Core.Log.WriteEntry(EntryType.Info, AppTitle, Library, Module, Procedure, "", Description);
+                Lorrorio.Core.Log.WriteEntry(EntryType.Information, AppTitle, Library, Module, Procedure, "", Description);
             }
         }
 
@@ -330,7 +330,7 @@ namespace E1CoreCOM
                         files.AddRange(fileArray);
                     }
 
-                    Lorrorio.Core.Net.Email.SendMessage(From, To, Cc, Subject, MessageBody, files, SmtpConfiguration);
+                    Lorrorio.Core.Email.SendMessage(From, To, Cc, Subject, MessageBody, files, SmtpConfiguration);
                     // Zero means sent; any failure is logged and reported, and its result is
                     // returned as a nonzero code instead of an exception crossing the COM
                     // boundary.

@@ -106,9 +106,8 @@ namespace Lorrorio.Core.Collections
                 return false;
             }
             value = innerHC.Value;
-            // The remainder keeps its leading delimiter. Example: "A\B" gives "\B", so the next
-            // level relies on ExtractStrList handling that delimiter.
-            var subPath = path.Substring(subKey.Length);
+            // The remainder drops its leading delimiter. Example: "A\B" gives "B" for the next level.
+            var subPath = path.Substring(Math.Min(path.Length, subKey.Length + pathDelimiter.Length));
             if (String.IsNullOrEmpty(subPath))
             {
                 // Nothing left to parse.

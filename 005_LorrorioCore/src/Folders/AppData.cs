@@ -10,7 +10,7 @@ namespace Lorrorio.Core.Folders
         /// </summary>
         public enum Scope
         {
-            AllUsers, Roaming, Local
+            AllUsers, Roaming, Local, Machine = AllUsers, CommonData = AllUsers
         }
 
         /// <summary>Gets the root folder of application data in the scope provided.</summary>

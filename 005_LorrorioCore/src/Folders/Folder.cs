@@ -196,6 +196,12 @@ namespace Lorrorio.Core.Folders
             {
                 Log.Exception(ex, "path", path);
             }
+            catch (PlatformNotSupportedException)
+            {
+                // Mono has no access control lists: a folder whose entries can be listed is readable.
+                try { Directory.GetFileSystemEntries(path); result = ReturnCode.Success; }
+                catch (Exception x) { Log.Exception(x, "path", path); }
+            }
             catch (Exception x)
             {
                 Log.Exception(x, "path", path);

@@ -7,6 +7,7 @@ namespace Lorrorio.Core.Utility
     {
         Drive,
         Folder,
-        File
+        File,
+        ShellIconSize = File
     }
 }

@@ -12,6 +12,9 @@ namespace Lorrorio.Core.Utility
 
         public static object CreateComObject(string progId, bool logExceptions = true)
         {
+            // Mono has no COM activation; its CreateObject makes the class of the program's folder whose ProgId fits (a stand-in).
+            if (Type.GetType("Mono.Runtime") != null)
+                return Microsoft.VisualBasic.Interaction.CreateObject(progId);
             Type type = Type.GetTypeFromProgID(progId);
             if (type != null)
             {
@@ -43,7 +46,10 @@ namespace Lorrorio.Core.Utility
             try
             {
                 Log.Trace(fileName, "arguments", arguments);
-                Process.Start(fileName, arguments);
+                try { Process.Start(fileName, arguments); }
+                // Mono is meant to hand a document or link it cannot run to the desktop's opener, as
+                // Windows' shell does; the mono built here does not, so the opener is called here.
+                catch (System.ComponentModel.Win32Exception) when (Environment.OSVersion.Platform == PlatformID.Unix) { Process.Start(new ProcessStartInfo("xdg-open", "\"" + fileName + "\" " + arguments) { UseShellExecute = false }); }
                 return ReturnCode.Success;
             }
             catch (Exception exc)

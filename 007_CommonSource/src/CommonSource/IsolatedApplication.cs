@@ -103,8 +103,9 @@ namespace CommonSource
 
             Process thisProcess = Process.GetCurrentProcess();
 
+            // Under mono the process list and main windows come from the stand-in stubs/win32.
             Process[] duplicateProcess =
-                Process.GetProcessesByName(thisProcess.ProcessName);
+                ProcessWindows.GetProcessesByName(thisProcess.ProcessName);
 
             foreach (Process process in duplicateProcess)
             {
@@ -128,11 +129,11 @@ namespace CommonSource
                 {
                     // Only a different process started from the same executable path with a
                     // visible main window counts.
-                    if ((process.MainWindowHandle != IntPtr.Zero) &&
+                    if ((ProcessWindows.MainWindowHandle(process) != IntPtr.Zero) &&
                         (process.Id != thisProcess.Id) &&
                         (process.MainModule.FileName==thisProcess.MainModule.FileName))
                     {
-                        hWnd = process.MainWindowHandle;
+                        hWnd = ProcessWindows.MainWindowHandle(process);
                     }
                     break;
                 }

@@ -31,7 +31,7 @@ namespace Lorrorio.Coreless.Utility
         public static bool IsUNCPathFormat(String path)
         {
             // \\ComputerName or IP address\ShareName
-            return System.Text.RegularExpressions.Regex.IsMatch(path, @"(\\\\[a-zA-Z-_0-9]+\\[a-zA-Z-_0-9]+)");
+            return System.Text.RegularExpressions.Regex.IsMatch(path, @"(\\\\[a-zA-Z-_0-9.]+\\[a-zA-Z-_0-9]+)");
         }
 
         /// <summary>

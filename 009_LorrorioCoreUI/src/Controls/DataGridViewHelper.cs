@@ -128,6 +128,8 @@ namespace Lorrorio.CoreUI.Controls {
 			c.DefaultCellStyle.Alignment = DataGridViewContentAlignment.TopRight;
 			return c;
 		}
+		public static DataGridViewTextBoxColumn CreateColumn(string name, int width, int preferWeight = 100, bool visible = true) { return CreateColumn(name, width, (float)preferWeight, !visible); }
+		public static DataGridViewTextBoxColumn CreateColumnRight(string name, int width, int preferWeight) { return CreateColumnRight(name, width, (float)preferWeight); }
 
 		public static void SetTypeColor(DataGridViewRow row, string column) {
 			var cell = row.Cells[column];

@@ -28,6 +28,8 @@ namespace Lorrorio.CoreUI.UserControls
             DataSource = dataSource;
         }                
 
+        public void CopyEntireGrid() { DataGridViewHelper.CopyEntireGrid(this); }
+
         /// <summary>
         /// Kept out of step-through because this method runs for every window message.
         /// </summary>

@@ -100,8 +100,8 @@ namespace Lorrorio.CoreUI.UserControls
 
 		private System.Windows.Forms.TextBox txtDisplay;
 		private NoFlickerTableLayoutPanel tlpDropDownList;
-		private System.Windows.Forms.ComboBox cboDropList;
-        private System.Windows.Forms.Button cmdEllipses;
+		protected System.Windows.Forms.ComboBox cboDropList;
+        protected System.Windows.Forms.Button cmdEllipses;
 
 
 	}

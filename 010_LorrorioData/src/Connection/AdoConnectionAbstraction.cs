@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Data.Common;
 using Lorrorio.Core;
-using Lorrorio.Core.Threading;
 
 namespace Lorrorio.Data.Connection
 {

@@ -3,7 +3,7 @@ namespace Lorrorio.Data.Connection
 	using Core;
 	using System;
 	using System.Data;
-	using Utility;
+	using Core.Utility;
 
     /// <summary>
     /// Base class for provider connections. Derived classes supply the typed ADO.NET objects, which
@@ -294,7 +294,7 @@ namespace Lorrorio.Data.Connection
 			catch
 			{
 				value = null;
-				result = "#ERROR: " + Str.Quote(param, "\"") + " is an invalid boolean value";
+				result = "#ERROR: " + Str.Quote(Convert.ToString(param), "\"") + " is an invalid boolean value";
 				responseCode = ReturnCode.Failed;
 			}
 			return responseCode;

@@ -1,9 +1,6 @@
 using System;
 using System.Data;
 using Lorrorio.Core;
-using Lorrorio.CoreUI.MessageBox;
-using Lorrorio.Core.Resource;
-using Lorrorio.Core.Exception;
 using Lorrorio.Core.Utility;
 using System.Reflection;
 using ADODB;
@@ -22,8 +19,8 @@ namespace Lorrorio.Data.Connection
 
     public class wAdodbConnection : DbConnectionAbstraction
     {
-        // 514 = ADODB.Connection - HEX
-        private ADODB.Connection mConnection = (ADODB.Connection)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00000514-0000-0010-8000-00AA006D2EA4")));
+        // 514 = ADODB.Connection - HEX; new of the interop type creates the same coclass
+        private ADODB.Connection mConnection = new ADODB.Connection();
         #region Interface implementations	
 
         protected override void Dispose(bool bDispose)
@@ -253,13 +250,13 @@ namespace Lorrorio.Data.Connection
             // 507 = ADODB.Command - HEX
             Guid adoGuid = new Guid("00000507-0000-0010-8000-00AA006D2EA4");
             Type adoType = Type.GetTypeFromCLSID(adoGuid);
-            ADODB.Command cmd = (ADODB.Command)Activator.CreateInstance(adoType);
+            ADODB.Command cmd = new ADODB.Command();
             // Commands are bound to this adapter's connection, so they only run while it is open.
             cmd.ActiveConnection = mConnection;
             return cmd;
         }
 
-        public override void AddCommandParameter(object command, DataTypes.DbDataType paramType)
+        public override void AddCommandParameter(object command, DbDataType paramType)
         {
             _Command cmd = (ADODB.Command)command;
             // The parameter has no name and is matched by position. Size 0 and Type.Missing leave
@@ -382,9 +379,10 @@ namespace Lorrorio.Data.Connection
         public override Object GetValue(object recSet, string name)
         {
             ADODB.Recordset rs = (ADODB.Recordset)recSet;
-            ADODB.Field field = rs.Fields[name];
+            // The value is read before the move, as a Field shows the current row.
+            object value = rs.Fields[name].Value;
             rs.MoveNext();
-            return field;
+            return value;
         }
 
         public override void GetValues(object recSet, object[] values)
@@ -428,7 +426,7 @@ namespace Lorrorio.Data.Connection
             // 535 = _Recordset - HEX
             Guid adoGuid = new Guid("00000535-0000-0010-8000-00AA006D2EA4");
             Type adoType = Type.GetTypeFromCLSID(adoGuid);
-            ADODB.Recordset rsModel = (Recordset)Activator.CreateInstance(adoType);
+            ADODB.Recordset rsModel = new Recordset();
             // The -1 options value lets ADO work out whether sql is a table name or command text.
             // Unspecified cursor and lock types fall back to the recordset defaults.
             rsModel.Open(sql, this.mConnection, CursorTypeEnum.adOpenUnspecified, LockTypeEnum.adLockUnspecified, -1);
@@ -443,7 +441,7 @@ namespace Lorrorio.Data.Connection
             // 535 = _Recordset - HEX
             Guid adoGuid = new Guid("00000535-0000-0010-8000-00AA006D2EA4");
             Type adoType = Type.GetTypeFromCLSID(adoGuid);
-            ADODB.Recordset rsModel = (Recordset)Activator.CreateInstance(adoType);
+            ADODB.Recordset rsModel = new Recordset();
             try {
                 rsModel.Open(sql, this.mConnection, CursorTypeEnum.adOpenUnspecified, LockTypeEnum.adLockUnspecified, -1);
                 // With no rows, a table with no columns is returned instead of one with the
@@ -468,11 +466,17 @@ namespace Lorrorio.Data.Connection
 
             try
             {
-                OleDbDataAdapter adapter = new OleDbDataAdapter();
                 DataTable dt = new DataTable();
-                // OleDbDataAdapter.Fill accepts an ADO Recordset and copies its rows and columns
-                // into the DataTable.
-                adapter.Fill(dt, recSet);
+                // The Recordset's columns and rows are copied through its Fields, as
+                // OleDbDataAdapter.Fill(dt, recSet) does where OleDb has COM (not under mono).
+                for (int i = 0; i < recSet.Fields.Count; ++i)
+                    dt.Columns.Add(recSet.Fields[i].Name, typeof(object));
+                while (!recSet.EOF)
+                {
+                    object[] values = new object[dt.Columns.Count];
+                    GetValues(recSet, values);
+                    dt.Rows.Add(values);
+                }
                 return dt;
             }
             catch (Exception e)
@@ -491,7 +495,10 @@ namespace Lorrorio.Data.Connection
 
         public override int ExecuteNonQuery(string sql, string description, bool traceSQL = true)
         {
-            return 0;
+            object o;
+            object p = null;
+            ((ADODB.Command)CreateDbCommand(sql, description, traceSQL)).Execute(out o, ref p, -1);
+            return Cast.ToInt(o);
         }
 
         #region Schema
@@ -558,7 +565,7 @@ namespace Lorrorio.Data.Connection
             // 535 = _Recordset - HEX
             Guid adoGuid = new Guid("00000535-0000-0010-8000-00AA006D2EA4");
             Type adoType = Type.GetTypeFromCLSID(adoGuid);
-            ADODB.Recordset rsModel = (Recordset)Activator.CreateInstance(adoType);   
+            ADODB.Recordset rsModel = new Recordset();   
             rsModel = this.mConnection.OpenSchema(schema, criteria, Type.Missing);
             t = CnvRStoDT(rsModel);
             return t;

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.Common;
+using System.Linq;
 using FirebirdSql.Data.FirebirdClient;
 using Lorrorio.CoreUI;
 
@@ -318,7 +319,10 @@ namespace Lorrorio.Data.Connection
         
         protected override DataTable GetSchema(string schemaType, string[] restrictionValues = null) 
         {
-            // A null restrictionValues requests the schema with no filter.
+            // A null restrictionValues requests the schema with no filter. Firebird's foreign keys
+            // take table restrictions only (the table holding the key), not both sides.
+            if (schemaType == SchemaType.ForeignKeys)
+                restrictionValues = restrictionValues.Take(3).ToArray();
             return CastedConnection.GetSchema(schemaType, restrictionValues);
         }
         

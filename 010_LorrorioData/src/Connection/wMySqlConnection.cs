@@ -314,10 +314,12 @@ namespace Lorrorio.Data.Connection
         /// <param name="catalogName">Name of the database catalog</param>
         /// <param name="schemaName">Name of the database schema</param>
         /// <param name="tableName">Name of the table for which to retrieve schema information (* for all)</param>
-        /// <param name="type">Unused</param>
+        /// <param name="type">Table type, e.g. "TABLE" or "VIEW"; empty for all</param>
         /// <returns>DataTable</returns>
         public override DataTable GetTablesSchema(string catalogName, string schemaName, string tableName, string type)
         {
+            // MySql calls a table "BASE TABLE"; asked for "TABLE", the name given back below
+            if (type == Sch.TableTypeValue_Table) type = "BASE TABLE";
             DataTable tablesDT = base.GetTablesSchema(catalogName, schemaName, tableName, type);
 
             // Hack to work around MySql's unusual table types.....
@@ -473,14 +475,15 @@ namespace Lorrorio.Data.Connection
             // Provider names are mapped onto the shared key shape. Each source column must exist
             // in the provider's result.
             DT.RenameColumn(dataTable.Columns[ColumnName.ORDINAL_POSITION], ColumnName.ORDINAL);
-            DT.RenameColumn(dataTable.Columns[ColumnName.TABLE_CATALOG], ColumnName.PK_TABLE_CATALOG);
-            DT.RenameColumn(dataTable.Columns[ColumnName.TABLE_SCHEMA], ColumnName.PK_TABLE_SCHEMA);
-            DT.RenameColumn(dataTable.Columns[ColumnName.TABLE_NAME], ColumnName.PK_TABLE_NAME);
-            DT.RenameColumn(dataTable.Columns[ColumnName.COLUMN_NAME], ColumnName.PK_COLUMN_NAME);
-            DT.RenameColumn(dataTable.Columns[ColumnName.CONSTRAINT_CATALOG], ColumnName.FK_TABLE_CATALOG);
-            DT.RenameColumn(dataTable.Columns[ColumnName.CONSTRAINT_SCHEMA], ColumnName.FK_TABLE_SCHEMA);
-            DT.RenameColumn(dataTable.Columns[ColumnName.REFERENCED_TABLE_NAME], ColumnName.FK_TABLE_NAME);
-            DT.RenameColumn(dataTable.Columns[ColumnName.REFERENCED_COLUMN_NAME], ColumnName.FK_COLUMN_NAME);
+            // TABLE_* name the table holding the foreign key, REFERENCED_* the table it points to.
+            DT.RenameColumn(dataTable.Columns[ColumnName.TABLE_CATALOG], ColumnName.FK_TABLE_CATALOG);
+            DT.RenameColumn(dataTable.Columns[ColumnName.TABLE_SCHEMA], ColumnName.FK_TABLE_SCHEMA);
+            DT.RenameColumn(dataTable.Columns[ColumnName.TABLE_NAME], ColumnName.FK_TABLE_NAME);
+            DT.RenameColumn(dataTable.Columns[ColumnName.COLUMN_NAME], ColumnName.FK_COLUMN_NAME);
+            DT.RenameColumn(dataTable.Columns[ColumnName.CONSTRAINT_CATALOG], ColumnName.PK_TABLE_CATALOG);
+            DT.RenameColumn(dataTable.Columns[ColumnName.REFERENCED_TABLE_SCHEMA], ColumnName.PK_TABLE_SCHEMA);
+            DT.RenameColumn(dataTable.Columns[ColumnName.REFERENCED_TABLE_NAME], ColumnName.PK_TABLE_NAME);
+            DT.RenameColumn(dataTable.Columns[ColumnName.REFERENCED_COLUMN_NAME], ColumnName.PK_COLUMN_NAME);
             DT.RenameColumn(dataTable.Columns[ColumnName.CONSTRAINT_NAME], ColumnName.FK_NAME);
 
             DT.AddStringColumn(dataTable.Columns, ColumnName.PK_NAME);                 // MySql doesn't provide this info

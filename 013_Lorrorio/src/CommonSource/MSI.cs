@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Lorrorio.Core.Utility;
+using State = Lorrorio.Core.State;
 using Lorrorio.Deployments;
 using Lorrorio.Core;
 using Lorrorio.Coreless;

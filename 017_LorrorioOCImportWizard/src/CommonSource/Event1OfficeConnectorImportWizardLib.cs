@@ -172,6 +172,7 @@ namespace Lorrorio.OC.Import.Wizard
         /// <summary>
         /// Steps are single bits as well, so a set of steps fits in one int.
         /// </summary>
+        eNone=0,
         eTypeOfImport=0x0001,
         eTypeOfData=0x0002,
         eParentRecord=0x0004,

@@ -72,10 +72,10 @@ private string[,] zzColumnValues()
 
 			Log.Trace(loColumn.Caption, "Name", loColumn.Name, "IsCellRef", loColumn.IsCellRef,
 					smcColValue, loColumn.Value);
-			laColumnValues[X, (int)ImportFormulaWizard.ValuesArrayColumnIndex.Column] = loColumn.Name;
+			laColumnValues[X, (int)ImportFormulaWizard.ValuesArrayColumnIndex.Name] = loColumn.Name;
 			laColumnValues[X, (int)ImportFormulaWizard.ValuesArrayColumnIndex.Value] = loColumn.Value;
 			// Stored as "True" or "False".
-			laColumnValues[X, (int)ImportFormulaWizard.ValuesArrayColumnIndex.IsCellReference] = Convert.ToString
+			laColumnValues[X, (int)ImportFormulaWizard.ValuesArrayColumnIndex.IsReference] = Convert.ToString
 					(loColumn.IsCellRef);
 			laColumnValues[X, (int)ImportFormulaWizard.ValuesArrayColumnIndex.Caption] = loColumn.Caption;
 		} //for

@@ -1070,7 +1070,7 @@ namespace Lorrorio.OC.Import.Wizard.Forms
             }
 
             omSelectedImportType = ovType;
-            cPreferences.LastImportFormat = omSelectedImportType.Title;
+            cPreferences.LastImportFormat = omSelectedImportType.Key;
 
             return ReturnCode.Success;
         }

@@ -9,6 +9,8 @@ using System.Windows.Forms;
 using Lorrorio.Paris;
 using Microsoft.VisualBasic;
 using Lorrorio.Core.Folders;
+using Lorrorio.Core.Utility;
+using Utility = Lorrorio.Core.Utility;
 
 namespace SageDesktopOCTasks
 {

@@ -6,7 +6,6 @@ using System.Text;
 using Lorrorio.Common.Desktop;
 using Lorrorio.Core;
 using Lorrorio.Core.Utility;
-using Lorrorio.CoreUI.Utility;
 using Lorrorio.Coreless;
 using Lorrorio.Coreless.CompanyInfo;
 using Microsoft.Win32;

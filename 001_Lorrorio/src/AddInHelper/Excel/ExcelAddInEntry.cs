@@ -2,7 +2,6 @@ using System;
 using Lorrorio.Core;
 using Lorrorio.Coreless;
 using Lorrorio.Coreless.CompanyInfo.Assemblies;
-using Lorrorio.Core.String;
 using System.IO;
 namespace Lorrorio.AddInHelper.Excel
 {

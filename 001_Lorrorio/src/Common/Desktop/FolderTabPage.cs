@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Lorrorio.Common.Desktop.Theme;
 using System.IO;
 using System.ComponentModel;
 using System.Drawing;

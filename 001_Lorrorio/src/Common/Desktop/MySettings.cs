@@ -26,21 +26,20 @@ namespace Lorrorio.Common.Desktop
             set { omPreferences.Set("ReportsFolder", value); }
         }
 
-        private static string DefaultReportsFolder()
-        {
-            return DefaultReportsFolder("Reports", Folders.System.Application);
-        }
-
         /// <summary>
-        /// A command-line argument naming an existing directory wins; otherwise the subfolder under
-        /// the application root is used.
+        /// A command-line argument naming an existing directory wins; otherwise the Reports
+        /// subfolder under the application root is used.
         /// </summary>
-        public static string DefaultReportsFolder(string subfolder, string appRoot)
+        private static string DefaultReportsFolder()
         {
             string path = GetReportsFolderFromCommandLine();
             if (Directory.Exists(path)) return path;
+            return DefaultReportsFolder("Reports", Core.Folders.System.Application);
+        }
 
-            path = Files.QualifyPath(subfolder, appRoot);
+        public static string DefaultReportsFolder(string subfolder, string appRoot)
+        {
+            string path = Files.QualifyPath(subfolder, appRoot);
             
             TryDevelopmentPath(ref path);
 

@@ -199,7 +199,7 @@ namespace Lorrorio.Common.Desktop
             // 
             // imageListColumnHeader
             // 
-            this.imageListColumnHeader.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageListColumnHeader.ImageStream")));
+            this.imageListColumnHeader.Images.AddRange(new System.Drawing.Image[] { Properties.Resources.Ascending, Properties.Resources.Descending, Properties.Resources.None });
             this.imageListColumnHeader.TransparentColor = System.Drawing.Color.Transparent;
             this.imageListColumnHeader.Images.SetKeyName(0, "SortAsc.png");
             this.imageListColumnHeader.Images.SetKeyName(1, "SortDesc.png");

@@ -91,7 +91,7 @@ namespace Lorrorio.Excel.Wrappers.AutoFilters {
       Range = AutoFilter.Range;
 
       if (CanExpandOrShrink)
-        ResizeRows(XLRange.RowCount(Range) );    
+        ResizeRows(XLRange.RowCount(Range) + 1);    
     }
 
     void ShrinkRange() {

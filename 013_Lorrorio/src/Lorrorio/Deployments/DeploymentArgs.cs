@@ -16,8 +16,9 @@ namespace Lorrorio.Deployments
       {
          const bool isInstallerContext = true;
          App.IsInstallerContext = isInstallerContext;
-         // Any of /qn, /quiet or /q marks the run as silent and suppresses UI.
-         var isSilent = Array.Exists(Environment.GetCommandLineArgs(), p => General.Match(p, "/qn", "/quiet", "/q") >= 0);
+         // Any of /qn, /quiet or /q, or the SILENT=True that the setup program passes on, marks
+         // the run as silent and suppresses UI.
+         var isSilent = Array.Exists(Environment.GetCommandLineArgs(), p => General.Match(p, "/qn", "/quiet", "/q", "SILENT=True") >= 0);
          State.SuppressUI = IsSilent = isSilent;
       }
 

@@ -13,7 +13,6 @@ using System.Diagnostics;
 using Microsoft.VisualBasic;
 using System.ServiceProcess;
 using System.IO;
-using Microsoft.VisualStudio.CommandBars;
 using Microsoft.Win32;
 using Lorrorio.Coreless;
 using Lorrorio.Core;
@@ -88,6 +87,7 @@ namespace Lorrorio.AddInHelper.Excel
       {
         RemoveExcelAddIn(addIn, addIns);
       }
+      addIns.Resequence();
       addIns.Update();
     }
 
@@ -515,13 +515,13 @@ namespace Lorrorio.AddInHelper.Excel
     private bool zzRequiresUpdating()
     {
       // This second collection re-reads the registry; it also adds the standard add-ins, so they
-      // do not look like changes.
+      // do not look like changes. One more entry there is an add-in removed from this collection.
       ExcelAddInCollection existing = new ExcelAddInCollection(View);
+      if (existing.Count != Count)
+        return true;
       foreach (KeyValuePair<string,ExcelAddInEntry> entry in mList)
       {
         ExcelAddInEntry other;
-        // Only entries in this collection are checked; registry entries missing from it do not
-        // trigger an update.
         if (!existing.Exists(entry.Value.Key, out other))
           return true;
         if (other.Loaded != entry.Value.Loaded)

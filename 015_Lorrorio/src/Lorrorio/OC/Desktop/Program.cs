@@ -17,7 +17,7 @@ namespace Lorrorio.OC.Desktop
       // The leading space separates the suffix from the base title when the two are joined.
       var lvResult1 = iOCID.InitializeCoreApp(" Desktop");
 
-      if (!lvResult1) { Application.Exit(); }
+      if (!lvResult1) { Application.Exit(); return; }
 
       // Only one instance may run; a second launch brings the existing window forward instead of
       // opening another.

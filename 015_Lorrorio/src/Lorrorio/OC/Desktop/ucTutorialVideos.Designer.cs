@@ -50,7 +50,7 @@ namespace Lorrorio.OC.Desktop
       // 
       // imageListLarge
       // 
-      this.imageListLarge.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageListLarge.ImageStream")));
+      this.imageListLarge.Images.AddRange(new System.Drawing.Image[] { (System.Drawing.Image)resources.GetObject("msplayer3.png"), (System.Drawing.Image)resources.GetObject("msplayer2.png"), (System.Drawing.Image)resources.GetObject("msplayer.png") });
       this.imageListLarge.TransparentColor = System.Drawing.Color.Transparent;
       this.imageListLarge.Images.SetKeyName(0, "msplayer3.png");
       this.imageListLarge.Images.SetKeyName(1, "msplayer2.png");

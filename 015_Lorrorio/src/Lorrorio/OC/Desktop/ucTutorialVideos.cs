@@ -218,9 +218,9 @@ namespace Lorrorio.OC.Desktop
     }
 
     /// <summary>
-    /// Expects one title=url pair per line, with quotes stripped. For example "Intro"="video1"
-    /// gives the title Intro and the URL video1. A line with an empty title, including a trailing
-    /// blank line, ends the list.
+    /// Expects one title=url pair per line, split at the first '=' (a URL may hold more), with
+    /// quotes stripped. For example "Intro"="video1?a=b" gives the title Intro and the URL
+    /// video1?a=b. A line with an empty title, including a trailing blank line, ends the list.
     /// </summary>
     private void zzBuildVideoListEx(string svVideoList)
     {
@@ -230,7 +230,7 @@ namespace Lorrorio.OC.Desktop
 
         foreach (var v in lvOtherfilesLines)
         {
-          var lvSplit = v.Split(new[] { "=" }, StringSplitOptions.None);
+          var lvSplit = v.Split(new[] { "=" }, 2, StringSplitOptions.None);
           if (string.IsNullOrEmpty(lvSplit[0])) break;
 
           var lvTitle = lvSplit[0].Replace("\"", "");
@@ -284,8 +284,9 @@ namespace Lorrorio.OC.Desktop
     }
 
     /// <summary>
-    /// Opens the selected item's URL through OS.Shell; any failure is reported to the user rather
-    /// than thrown.
+    /// Opens the selected item's URL through OS.Shell when it is an absolute http or https address
+    /// (trimmed of a carriage return left by the line split); anything else is traced and not opened.
+    /// Any failure is reported to the user rather than thrown.
     /// </summary>
     private void listTutorialVideos_DoubleClick(object sender, EventArgs e)
     {
@@ -295,9 +296,14 @@ namespace Lorrorio.OC.Desktop
         var title = listTutorialVideos.SelectedItem.Text;
 
         if (url == null) return;
+        if (!Uri.TryCreate(url.Trim(), UriKind.Absolute, out var lvUri) || (lvUri.Scheme != Uri.UriSchemeHttp && lvUri.Scheme != Uri.UriSchemeHttps))
+        {
+          Log.Trace("Video URL not opened", url);
+          return;
+        }
         Log.Action("User played tutorial " + title);
         Log.Trace("Video URL", url);
-        Core.Utility.OS.Shell(listTutorialVideos.SelectedItem.Name.ToString());
+        Core.Utility.OS.Shell(lvUri.AbsoluteUri);
       }
       catch (Exception ex) { Messaging.HandleUnexpected(ex); }
     }

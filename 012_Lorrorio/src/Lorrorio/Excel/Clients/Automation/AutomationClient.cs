@@ -3,6 +3,7 @@ using Lorrorio.AddInHelper.Excel;
 using Lorrorio.Core;
 using Lorrorio.Core.Utility;
 using Lorrorio.Coreless;
+using CompanyInfo = Lorrorio.Coreless.CompanyInfo;
 using Lorrorio.CoreUI;
 using System;
 using System.IO;
@@ -61,7 +62,8 @@ namespace Lorrorio.Excel.Clients.Automation
                     return false;
 
                 Log.Trace("ReleaseComObject", "test");
-                Marshal.ReleaseComObject(excelApp);
+                if (Marshal.IsComObject(excelApp))
+                    Marshal.ReleaseComObject(excelApp);
                 return true;
             }
             catch (Exception ex)
@@ -102,7 +104,7 @@ namespace Lorrorio.Excel.Clients.Automation
             }
             finally
             {
-                if (excelApp != null)
+                if (excelApp != null && Marshal.IsComObject(excelApp))
                 {
                     Log.Trace("ReleaseComObject", "xlClient");
                     Marshal.ReleaseComObject(excelApp);
@@ -154,7 +156,7 @@ namespace Lorrorio.Excel.Clients.Automation
                 }
                 finally
                 {
-                    if (documentProperties != null)
+                    if (documentProperties != null && Marshal.IsComObject(documentProperties))
                     {
                         Log.Trace("ReleaseComObject", "existingFile");
                         Marshal.ReleaseComObject(documentProperties);
@@ -213,13 +215,13 @@ namespace Lorrorio.Excel.Clients.Automation
                 GC.Collect();
                 GC.WaitForPendingFinalizers();
 
-                if (newWorkbook != null)
+                if (newWorkbook != null && Marshal.IsComObject(newWorkbook))
                 {
                     Log.Trace("ReleaseComObject", "newWorkbook");
                     Marshal.ReleaseComObject(newWorkbook);
                 }
 
-                if (excelApp != null)
+                if (excelApp != null && Marshal.IsComObject(excelApp))
                 {
                     // Visible is read before the release because the reference cannot be used
                     // after ReleaseComObject.
@@ -259,7 +261,7 @@ namespace Lorrorio.Excel.Clients.Automation
                 // An Excel instance already running is reused as it stands: it is neither shown
                 // nor given the add-ins again, so only a newly created instance gets ShowExcel and
                 // LoadAddIns.
-                excelApp = Marshal.GetActiveObject("Excel.Application");
+                excelApp = Microsoft.Office.Interop.Excel.Application.GetActiveObject();
                 tracker.TraceTimeElapsed("Getting the existing Excel instance");
             }
             catch

@@ -361,7 +361,7 @@ namespace Lorrorio.Legacy.Uninstaller.Deployments
       private bool IsPackageToUninstall(string regUninstallerKey)
       {
          // A plain case-sensitive substring match on AppName; a null name would throw here.
-         return regUninstallerKey.Contains(AppName);
+         return regUninstallerKey.Contains(AppName, StringComparison.OrdinalIgnoreCase);
       }
 
       private void UninstallComponents<T>(Dictionary<string, T> uninstallers) where T : Uninstaller

@@ -1,0 +1,3 @@
+AP Accounts Payable
+JC Job Cost
+GL General Ledger

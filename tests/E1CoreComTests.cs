@@ -57,8 +57,20 @@ namespace Lorrorio.Tests
         [Fact]
         public void Initialize_SetsTheClientsTitles()
         {
-            Assert.Equal(new[] { "Event 1", "Event 1 " + Title, Title }, new[] { App.Family, App.LongTitle, App.ShortTitle });
-            Assert.Equal(Log.FilePath, mCore.LogFile);
+            // App keeps the first titles a process gives it, so a new process is the client here.
+            var bin = Path.GetDirectoryName(typeof(NetIntrinzk).Assembly.Location);
+            var script = Path.Combine(Path.GetTempPath(), "e1client-" + Guid.NewGuid().ToString("N") + ".cs");
+            File.WriteAllText(script, "var core = (E1CoreCOM.ICore)new E1CoreCOM.NetIntrinzk(); core.Initialize(\"Event 1\", \"Event 1 " + Title + "\", \"" + Title + "\");\n" +
+                "print(Lorrorio.Core.App.Family + \"|\" + Lorrorio.Core.App.LongTitle + \"|\" + Lorrorio.Core.App.ShortTitle + \"|\" + (core.LogFile == Lorrorio.Core.Log.FilePath));\n");
+            var info = new ProcessStartInfo("csharp", "-r:" + Path.Combine(bin, "E1CoreCOM.dll") + " -r:" + Path.Combine(bin, "Lorrorio.Core.dll") + " " + script) { UseShellExecute = false, RedirectStandardOutput = true };
+            info.EnvironmentVariables["windir"] = @"C:\Windows";
+            using (var p = Process.Start(info))
+            {
+                var output = p.StandardOutput.ReadToEnd();
+                Assert.True(p.WaitForExit(60000));
+                File.Delete(script);
+                Assert.Contains("Event 1|Event 1 " + Title + "|" + Title + "|True", output);
+            }
         }
 
         [Fact]

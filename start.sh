@@ -19,6 +19,11 @@ case "$NAME" in
     /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:8725 & mail=$!
     trap 'kill $mail' EXIT
     mono bin/E1CoreComExample.exe 127.0.0.1 8725 "$@" ;;
+  evmerix)
+    # Office Connector's Excel add-in, installed under %ProgramFiles% (here bin/ProgramFiles): an empty file, as the Excel stand-in reads none.
+    addins="bin/ProgramFiles/Event 1/Office Connector"; mkdir -p "$addins" && touch "$addins/OfficeConnector.xla"
+    [ $# -gt 0 ] || set -- tests/data/Excel/Plain.xlt tests/data/Excel/Report.xltx "Sample Company" jo secret
+    ProgramFiles="$ROOT/bin/ProgramFiles" exec mono bin/EvmeRixExample.exe "$@" ;;
   jctran) bash stubs/Sage/host.sh && exec mono bin/JCTranExample.exe "$@" ;;
   setup|uninstaller)
     # msiexec and the legacy VB6 uninstallers are stand-ins (stubs/); the setup's packages sit beside it.

@@ -86,16 +86,37 @@ namespace Lorrorio.Tests
             Assert.DoesNotContain("Starter", Record("msiexec.txt"));
         }
 
+        /// <summary>
+        /// HKCU's Excel options key, for the Excel version that Excel.Application\CurVer names (0.0 without one).
+        /// </summary>
+        static string ExcelOptionsKey()
+        {
+            string curVer;
+            using (var key = Registry.ClassesRoot.OpenSubKey(@"Excel.Application\CurVer"))
+                curVer = Convert.ToString(key?.GetValue(""));
+            var parts = curVer.Split('.');
+            return @"SOFTWARE\Microsoft\Office\" + (parts.Length < 3 ? "0" : parts[2]) + @".0\Excel\Options";
+        }
+
         [Fact]
         public void Setup_LegacyCommandLine_RemovesTheLegacyDeploymentBeforeInstalling()
         {
             var client = MakeLegacyDeployment();
+            var addIn = Path.Combine(mWork, "OfficeConnector.xla");
+            string[] opens;
+            using (var options = Registry.CurrentUser.CreateSubKey(ExcelOptionsKey()))
+            {
+                opens = options.GetValueNames();
+                options.SetValue("OPEN" + (opens.Length + 1), "\"" + addIn + "\"");
+            }
             Assert.Equal(0, Run("SetupOC2I.exe", "/ComponentArgs 'Setup1:\"\"\"%temp%\\oc.log\"\"\"' /qn"));
             Assert.False(File.Exists(client));
             Assert.Contains("-f -q", Record("vb6.txt"));
             var calls = Record("msiexec.txt");
             Assert.True(calls.IndexOf("/x " + ProductCode + " /quiet") < calls.IndexOf("SetupOfficeConnector.msi"));
             Assert.Contains("/log " + Path.Combine(Path.GetTempPath(), "oc.log"), calls);
+            using (var options = Registry.CurrentUser.OpenSubKey(ExcelOptionsKey()))
+                Assert.DoesNotContain(options.GetValueNames(), n => Convert.ToString(options.GetValue(n)).Contains(addIn));
         }
 
         [Fact]

@@ -87,6 +87,7 @@ namespace Lorrorio.AddInHelper.Excel
         {
             ExcelAddInCollection addIns = new ExcelAddInCollection(view);
             foreach (var item in targetAddIns) RemoveExcelAddIn(item, addIns);
+            addIns.Resequence();
             addIns.Update();
         }
 
@@ -528,6 +529,8 @@ namespace Lorrorio.AddInHelper.Excel
         bool zzRequiresUpdating()
         {
             var savedList = new ExcelAddInCollection(View);
+            // One more entry there is an add-in removed from this collection.
+            if (savedList.Count != Count) return true;
             foreach (var kvp in mList)
             {
                 ExcelAddInEntry addIn;

@@ -23,6 +23,7 @@ namespace Lorrorio.CoreUI.Forms
             var tlp = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, RowCount = 6, Padding = new Padding(8) };
             tlp.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
             tlp.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
+            for (int row = 0; row < 6; row++) tlp.RowStyles.Add(row == 4 ? new RowStyle(SizeType.Percent, 100F) : new RowStyle(SizeType.AutoSize));
             txtFrom = zzAddRow(tlp, 0, "&From:");
             txtTo = zzAddRow(tlp, 1, "&To:");
             txtCC = zzAddRow(tlp, 2, "&Cc:");
@@ -30,7 +31,6 @@ namespace Lorrorio.CoreUI.Forms
             txtBody = zzAddRow(tlp, 4, "&Message:");
             txtBody.Multiline = true;
             txtBody.ScrollBars = ScrollBars.Vertical;
-            tlp.RowStyles.Add(new RowStyle(SizeType.Percent, 100F));
             cmdSend = new Button { Text = "&Send" };
             cmdCancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
             var buttons = new FlowLayoutPanel { FlowDirection = FlowDirection.RightToLeft, Dock = DockStyle.Fill, AutoSize = true };

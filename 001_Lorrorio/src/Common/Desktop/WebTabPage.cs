@@ -101,9 +101,10 @@ namespace Lorrorio.Common.Desktop
             try
             {
                 var onlineWelcomePageVersion = zzGetOnlineWelcomePageVersion();
-                // Any failed lookup yields an empty string, which is compared like any other
-                // version. Example: stored "3", online "4" sets ShowWelcomePage true and stores
-                // "4"; the next run then sees "4" == "4" and sets it false.
+                // Any failed lookup yields an empty string, which leaves both settings as they
+                // are. Example: stored "3", online "4" sets ShowWelcomePage true and stores "4";
+                // the next run then sees "4" == "4" and sets it false.
+                if (onlineWelcomePageVersion == string.Empty) return;
                 if (onlineWelcomePageVersion == MySettings.WelcomePageVersion)
                     MySettings.ShowWelcomePage = false;
                 else

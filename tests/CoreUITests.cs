@@ -78,6 +78,32 @@ namespace Lorrorio.Tests
         }
 
         [Fact]
+        public void FileBrowserTextBox_ReportsAChangedEntryWhenLeft()
+        {
+            var file = Path.GetTempFileName();
+            using (var form = new Form())
+            {
+                var picker = new FileBrowserTextBox();
+                var other = new TextBox();
+                form.Controls.AddRange(new Control[] { picker, other });
+                form.Show();
+                int changed = 0;
+                picker.FileChanged += (s, e) => changed++;
+                picker.Focus();
+                picker.Text = file;
+                other.Focus();
+                Application.DoEvents();
+                Assert.Equal(1, changed);
+                Assert.Equal(file, picker.Text);
+                picker.Focus();
+                other.Focus();
+                Application.DoEvents();
+                Assert.Equal(1, changed);
+            }
+            File.Delete(file);
+        }
+
+        [Fact]
         public void ColumnSorter_SortsNumbersAsNumbersAndTextIgnoringCase()
         {
             var items = new[] { new[] { "b", "10" }, new[] { "A", "9" }, new[] { "c", "100" } }.Select(r => new ListViewItem(r)).ToList();

@@ -34,6 +34,7 @@ case "$NAME" in
   data-example) bash .ci/mariadb.sh && exec mono bin/DataExample.exe "$@" ;;
   paris) bash stubs/Timberline/host.sh && exec mono bin/ParisExample.exe "$@" ;;
   excel-example) exec mono bin/ExcelExample.exe "$@" ;;
+  wizard) exec mono bin/WizardExample.exe "$@" ;;
   logmonitor) exec mono bin/Lorrorio.Core.LogMonitor.Launcher.exe "$@" ;;
   desktop)
     # The web site and mail server that the code's settings name (./start.sh website set ...), when on this machine.

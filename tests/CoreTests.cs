@@ -144,7 +144,7 @@ namespace Lorrorio.Tests
         }
 
         [Fact]
-        public void EnvironmentReport_IsMadeOnlyThroughTheHostsHookAndStopsAtWmiUnderMono()
+        public void EnvironmentReport_IsMadeOnlyThroughTheHostsHookAsAnHtmlFileOfItsSections()
         {
             InitializeApp();
             Directory.CreateDirectory(LogFolder); // the report's system folder, made by the first log flush
@@ -154,12 +154,16 @@ namespace Lorrorio.Tests
             Assert.Contains(Log.FilePath, App.DiagnosticFiles);
             Assert.Contains(App.DiagnosticFiles, f => f.EndsWith(@"\e1ErrLog.txt"));
 
-            // The Application and Company sections are built; then the report asks WMI for the
-            // operating system, which mono does not implement: the exception reaches the caller.
+            // With the hook set, the report is written as HTML; the operating system's type comes from
+            // WMI (stubs/wmi answers it from this machine), the .NET version from the registry.
             App.GenerateEnvironmentReport = () => new EnvironmentReport();
             try
             {
-                Assert.Throws<NotImplementedException>(() => App.CreateEnvironmentReportFile());
+                var html = File.ReadAllText(App.CreateEnvironmentReportFile());
+                foreach (var section in new[] { "Application", Company.ShortName, "Operating System" })
+                    Assert.Contains("<h2>" + section + "</h2>", html);
+                foreach (var text in new[] { Environment.OSVersion.Version + ",", Environment.MachineName, "Latest .Net version:" })
+                    Assert.Contains(text, html);
             }
             finally
             {
@@ -212,6 +216,27 @@ namespace Lorrorio.Tests
             Assert.Equal(@"\\server\share\dir", path);
             path = "";
             Assert.Equal(ReturnCode.Fail, UNC.CnvPathToUNC(ref path));
+
+            // No drive letters here: WMI finds no such logical disk and the API route finds none either.
+            path = @"C:\dir";
+            Assert.Equal(ReturnCode.Fail, UNC.CnvPathToUNC(ref path));
+            Assert.Equal(@"C:\dir", path);
+        }
+
+        [Fact]
+        public void GetChildProcesses_ListsTheProcessesThisOneStarted()
+        {
+            using (var child = Process.Start(new ProcessStartInfo("sleep", "10") { UseShellExecute = false }))
+            {
+                try
+                {
+                    Assert.Contains(child.Id, Lorrorio.Core.Utility.OS.GetChildProcesses(Process.GetCurrentProcess().Id).Select(p => p.Id));
+                }
+                finally
+                {
+                    child.Kill();
+                }
+            }
         }
 
         class Step : LinkedDictionaryItem

@@ -41,6 +41,9 @@ namespace Lorrorio.OC.Desktop
         if (!Directory.Exists(ReportsFolder))
           Messaging.HandleUnexpected("The reports folder '" + ReportsFolder + "' is not accessible.", new DirectoryNotFoundException("Unable to find the report folder '" + ReportsFolder + "'" + Str.NewParagraph + "You may need to re-assign the system folder or re-run the installer."));
 
+        // The Help menu's environment report and the diagnostics email are made from this report.
+        App.GenerateEnvironmentReport = () => new Core.Reporting.EnvironmentReport();
+
         // Show main window
         Application.Run(new frmMain(new frmMainArgs(zzGetDesktopTabs(), CommonConstants.WelcomePageTitle)));
       }

@@ -482,7 +482,7 @@ namespace Lorrorio.Tests
                     list.Items.Cast<ListViewItem>().First(i => i.Text == name).Selected = true;
                     Call(videos, "listTutorialVideos_DoubleClick", list, EventArgs.Empty);
                 }
-                Assert.Equal(new[] { "http://videos.example/watch.php?v=start&t=0", "https://videos.example/watch.php?v=refresh" }, record.Lines(2));
+                Assert.Equal(new[] { "http://videos.example/watch.php?v=start&t=0", "https://videos.example/watch.php?v=refresh" }, record.Lines(2).OrderBy(l => l));
                 tab.CloseUI();
             }
             Registry.CurrentUser.DeleteSubKeyTree(@"SOFTWARE\Event 1\Desktop\ReportFolders\" + title, false);
@@ -499,7 +499,8 @@ namespace Lorrorio.Tests
                 Call(commands, "OpenLog");
                 Call(commands, "VisitWebsite");
                 Call(commands, "VisitOnlineSupportPage");
-                Assert.Equal(new[] { Log.FilePath, "http://127.0.0.1:8765", "http://127.0.0.1:8765/support/" }, record.Lines(3));
+                // Each opener runs in its own process, so the lines may come in any order.
+                Assert.Equal(new[] { Log.FilePath, "http://127.0.0.1:8765", "http://127.0.0.1:8765/support/" }.OrderBy(l => l), record.Lines(3).OrderBy(l => l));
             }
         }
 

@@ -103,7 +103,10 @@ namespace Lorrorio.Tests
             var secret = Encrypt.RijndaelBase64("Timesheet 42", "right");
             Assert.NotEqual("Timesheet 42", secret);
             Assert.Equal("Timesheet 42", Decrypt.RijndaelBase64(secret, "right"));
-            Assert.ThrowsAny<CryptographicException>(() => Decrypt.RijndaelBase64(secret, "wrong"));
+            // A wrong key almost always breaks the padding; when it happens not to, the text is garbage.
+            string wrong = null;
+            try { wrong = Decrypt.RijndaelBase64(secret, "wrong"); } catch (CryptographicException) { }
+            Assert.NotEqual("Timesheet 42", wrong);
         }
 
         [Fact]

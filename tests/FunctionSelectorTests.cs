@@ -124,13 +124,16 @@ namespace Lorrorio.Tests
         }
 
         [Fact]
-        public void LastSelection_IsKeptForTheNextCall()
+        public void LastSelectionAndWindowPosition_AreKeptForTheNextCall()
         {
-            Select(epdmAddIns.OC2, (form, tree) => { tree.SelectedNode = Node(tree, "OCBudget"); Click(form, "btnCancel"); });
+            var moved = new System.Drawing.Point(137, 91);
+            Select(epdmAddIns.OC2, (form, tree) => { tree.SelectedNode = Node(tree, "OCBudget"); form.Location = moved; Click(form, "btnCancel"); });
             string shown = null;
-            var function = Select(epdmAddIns.OC2, (form, tree) => { shown = tree.SelectedNode.Text; Click(form, "btnInsert"); });
+            var at = System.Drawing.Point.Empty;
+            var function = Select(epdmAddIns.OC2, (form, tree) => { shown = tree.SelectedNode.Text; at = form.Location; Click(form, "btnInsert"); });
             Assert.Equal("OCBudget", shown);
             Assert.Equal("OCBudget", function.Name);
+            Assert.Equal(moved, at);
         }
 
         [Fact]

@@ -118,8 +118,13 @@ namespace Lorrorio.Common.FunctionSelector
 
                 Log.Trace("IntializeForm");
                 zInitialize();
+                // The window opens where it was last left (the DefaultLocation user setting).
+                StartPosition = FormStartPosition.Manual;
+                Location = Properties.Settings.Default.DefaultLocation;
                 // Insert and Cancel both end the dialog by hiding it.
                 ShowDialog();
+                Properties.Settings.Default.DefaultLocation = Location;
+                Properties.Settings.Default.Save();
                 // Only Success returns a function. Failure from Cancel and the initial Unchecked
                 // from closing by the window frame both give null.
                 if (ReturnCode != ReturnCode.Success)

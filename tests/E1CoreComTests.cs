@@ -157,7 +157,7 @@ namespace Lorrorio.Tests
         }
 
         [Fact]
-        public void RealtimeLog_StartsTheLogMonitor()
+        public void RealtimeLog_StartsAndClosesTheLogMonitor()
         {
             // The monitor is looked for in the core folder the common setting names (the runner's own folder is App.Path).
             string box = null, coreFolder = CommonConfig.Get("CoreFolder", "");
@@ -166,24 +166,42 @@ namespace Lorrorio.Tests
             {
                 using (new UiDriver(f => true, f => { box = f.Text; f.Close(); }))
                     mCore.RealtimeLog = true;
+                Assert.Null(box);
+                zzCloseTheMonitorItStarted();
             }
             finally { CommonConfig.Set("CoreFolder", coreFolder); }
-            Assert.Null(box);
-            var started = new List<int>();
-            for (int i = 0; i < 50 && started.Count == 0; i++)
+        }
+
+        void zzCloseTheMonitorItStarted()
+        {
+            // The launchers this process started that are still running (an exited one has no command line).
+            Func<List<int>> launchers = () =>
             {
-                Thread.Sleep(100);
+                var found = new List<int>();
                 foreach (var dir in Directory.GetDirectories("/proc").Where(d => char.IsDigit(Path.GetFileName(d)[0])))
                     try
                     {
                         if (File.ReadAllText(Path.Combine(dir, "cmdline")).Contains("Lorrorio.Core.LogMonitor.Launcher.exe")
                             && File.ReadAllText(Path.Combine(dir, "stat")).Split(' ')[3] == Process.GetCurrentProcess().Id.ToString())
-                            started.Add(int.Parse(Path.GetFileName(dir)));
+                            found.Add(int.Parse(Path.GetFileName(dir)));
                     }
                     catch (IOException) { }
-            }
-            foreach (var id in started) Process.GetProcessById(id).Kill();
+                return found;
+            };
+            var started = launchers();
+            for (int i = 0; i < 50 && started.Count == 0; i++) { Thread.Sleep(100); started = launchers(); }
             Assert.NotEmpty(started);
+            Assert.True(mCore.RealtimeLog);
+            // Until its window is up the monitor cannot be asked to close, so the request is repeated.
+            for (int tries = 0; tries < 15 && launchers().Count > 0; tries++)
+            {
+                mCore.RealtimeLog = false;
+                for (int i = 0; i < 10 && launchers().Count > 0; i++) Thread.Sleep(100);
+            }
+            var left = launchers();
+            foreach (var id in left) Process.GetProcessById(id).Kill();
+            Assert.Empty(left);
+            Assert.False(mCore.RealtimeLog);
         }
     }
 }

@@ -56,7 +56,7 @@ namespace Lorrorio.CoreUI
         public static bool IsVisible
         {
             // Visibility means any running process with that name, whoever started it.
-            get { return Process.GetProcessesByName(cLogMonitor).Length != 0; }
+            get { return CommonSource.ProcessWindows.GetProcessesByName(cLogMonitor).Length != 0; }
             set
             {
                 // Locked because they might call Open from the other thread at the same time

@@ -8,7 +8,7 @@ stubs/win32/build.sh
 source ./env.sh
 RUNNER=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 set +e
-mono "$RUNNER" "$ROOT/bin/Lorrorio.Tests.dll" -noshadow -parallel none -xml "$ROOT/bin/TestResults.xml" | tee "$ROOT/bin/TestResults.txt"
+timeout 1800 mono "$RUNNER" "$ROOT/bin/Lorrorio.Tests.dll" -noshadow -parallel none -xml "$ROOT/bin/TestResults.xml" | tee "$ROOT/bin/TestResults.txt"
 rc=${PIPESTATUS[0]}
 set -e
 total=$(grep -o 'total="[0-9]*"' "$ROOT/bin/TestResults.xml" | head -1 | tr -dc 0-9)

@@ -215,6 +215,11 @@ namespace Lorrorio.Tests
         {
             if (Environment.GetEnvironmentVariable("windir") == null) Environment.SetEnvironmentVariable("windir", @"C:\Windows");
             App.Initialize("OC2", "Office Connector Desktop", "Office Connector Desktop");
+            // A program registers one app; the runner's process may hold other test classes' apps,
+            // under other root assemblies, which would leave App unable to tell which one is current.
+            var apps = (System.Collections.IDictionary)typeof(App).GetField("mApps", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            foreach (var key in apps.Keys.Cast<object>().ToList())
+                if (!Equals(apps[key].GetType().GetProperty("Family").GetValue(apps[key]), "OC2")) apps.Remove(key);
         }
         #endregion
 

@@ -236,7 +236,17 @@ namespace Lorrorio.Core {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void TraceConsumeEvent(object source) { var eventName = new StackFrame(1).GetMethod().Name; if (ShouldTraceEvent(eventName)) zzTrace(new iStackFrameInfo(Assembly.GetCallingAssembly().GetName()), "Consuming event " + Log.Source(source) + "." + eventName); }
+        public static void TraceConsumeEvent(object source)
+        {
+            // The event is named by the handler that consumes it.
+            var eventName = new StackFrame(1).GetMethod().Name;
+            if (!ShouldTraceEvent(eventName))
+            {
+                return;
+            }
+
+            zzTrace(new iStackFrameInfo(Assembly.GetCallingAssembly().GetName()), "Consuming event " + Log.Source(source) + "." + eventName);
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void TraceConsumeEvent(object source, string eventName)

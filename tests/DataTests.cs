@@ -107,7 +107,7 @@ namespace Lorrorio.Tests
         /// Tables, columns with their provider type normalised to a DbDataType, primary key,
         /// foreign key sides and indexes of a parent/child pair.
         /// </summary>
-        protected void CheckSchema(string catalog, string schema)
+        protected void CheckSchema(string catalog, string schema, bool keys = true)
         {
             var db = Open();
             string parent = Name(Prefix + "_parent"), child = Name(Prefix + "_child");
@@ -129,12 +129,15 @@ namespace Lorrorio.Tests
             Assert.True(columns[Name("added")].IsDateTime);
             Assert.False(columns[Name("name")].IsNumeric);
 
-            var pk = Assert.Single(db.GetPrimaryKeySchema(catalog, schema, parent).Rows.Cast<DataRow>());
-            Assert.Equal(Name("id"), Convert.ToString(pk["COLUMN_NAME"]).Trim());
-            Assert.True(pk.Table.Columns.Contains("ORDINAL"));
+            if (keys)
+            {
+                var pk = Assert.Single(db.GetPrimaryKeySchema(catalog, schema, parent).Rows.Cast<DataRow>());
+                Assert.Equal(Name("id"), Convert.ToString(pk["COLUMN_NAME"]).Trim());
+                Assert.True(pk.Table.Columns.Contains("ORDINAL"));
 
-            var fk = Assert.Single(ForeignKeys(db, catalog, schema, parent, child).Rows.Cast<DataRow>());
-            Assert.Equal(new[] { parent, child }, ForeignKeySides(fk));
+                var fk = Assert.Single(ForeignKeys(db, catalog, schema, parent, child).Rows.Cast<DataRow>());
+                Assert.Equal(new[] { parent, child }, ForeignKeySides(fk));
+            }
 
             var indexes = db.GetIndexesSchema(parent).Rows.Cast<DataRow>().Select(r => Convert.ToString(r["INDEX_NAME"]).Trim()).ToList();
             Assert.Contains(Name(Prefix + "_ix_name"), indexes);
@@ -202,6 +205,14 @@ namespace Lorrorio.Tests
         protected override DbConnectionAbstraction NewConnection() { return new wOdbcConnection(); }
         protected override string ConnectionString(string password) { return "Driver={MariaDB Unicode};Server=127.0.0.1;Port=" + MariaDbPort + ";Database=lorrorio_test;Uid=lorrorio;Pwd=" + password; }
         protected override void Drop(DbConnectionAbstraction db, string table) { db.ExecuteNonQuery("DROP TABLE IF EXISTS " + table, "drop"); }
+
+        /// <summary>ODBC's GetSchema has no key collections, on any system.</summary>
+        [Fact]
+        public virtual void Schema_TablesColumnsKeysAndIndexes()
+        {
+            Stubs.OdbcMetaData.Register();
+            CheckSchema("lorrorio_test", null, keys: false);
+        }
     }
 
     public class AdodbDataTests : OdbcDataTests
@@ -211,7 +222,7 @@ namespace Lorrorio.Tests
         protected override string ConnectionString(string password) { return "Provider=MSDASQL;" + base.ConnectionString(password); }
 
         [Fact]
-        public void Schema_TablesColumnsKeysAndIndexes() { CheckSchema("lorrorio_test", null); }
+        public override void Schema_TablesColumnsKeysAndIndexes() { CheckSchema("lorrorio_test", null); }
 
         /// <summary>ADO's foreign-key rowset is restricted by the primary-key side first.</summary>
         protected override DataTable ForeignKeys(DbConnectionAbstraction db, string catalog, string schema, string parent, string child)

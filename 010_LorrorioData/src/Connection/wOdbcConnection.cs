@@ -26,6 +26,19 @@ namespace Lorrorio.Data.Connection
 
     private const string Column_MaxLength = "CHARACTER_MAXIMUM_LENGTH";
     private const string Column_Size = "COLUMN_SIZE";
+
+    /// <summary>
+    /// The driver's SQL type codes (DATA_TYPE of the columns schema) and the OdbcType each one is.
+    /// </summary>
+    private static readonly Dictionary<int, OdbcType> SqlTypes = new Dictionary<int, OdbcType>
+    {
+      { 1, OdbcType.Char }, { 2, OdbcType.Numeric }, { 3, OdbcType.Decimal }, { 4, OdbcType.Int }, { 5, OdbcType.SmallInt },
+      { 6, OdbcType.Double }, { 7, OdbcType.Real }, { 8, OdbcType.Double }, { 9, OdbcType.Date }, { 10, OdbcType.Time },
+      { 11, OdbcType.Timestamp }, { 12, OdbcType.VarChar }, { 91, OdbcType.Date }, { 92, OdbcType.Time }, { 93, OdbcType.Timestamp },
+      { -1, OdbcType.Text }, { -2, OdbcType.Binary }, { -3, OdbcType.VarBinary }, { -4, OdbcType.Image }, { -5, OdbcType.BigInt },
+      { -6, OdbcType.TinyInt }, { -7, OdbcType.Bit }, { -8, OdbcType.NChar }, { -9, OdbcType.NVarChar }, { -10, OdbcType.NText },
+      { -11, OdbcType.UniqueIdentifier }
+    };
     /// <summary>
     ///  Create a instance of the object for operations on ODBC data sources
     /// </summary>
@@ -52,12 +65,11 @@ namespace Lorrorio.Data.Connection
     public override DataTable GetTablesSchema(string catalogName, string schemaName, string tableName, string type)
     {
       // Empty names become null because a null restriction means "no filter", while an empty
-      // string would match only an empty name. The fourth restriction is always null, so table
-      // type never narrows the result.
+      // string would match only an empty name. ODBC's Tables collection takes three restrictions
+      // (a fourth throws), so table type never narrows the result.
       return GetSchema("Tables", new[] { string.IsNullOrEmpty(catalogName) ? null : catalogName,
                                            string.IsNullOrEmpty(schemaName) ? null : schemaName,
-                                           string.IsNullOrEmpty(tableName) ? null : tableName,
-                                           null});
+                                           string.IsNullOrEmpty(tableName) ? null : tableName});
     }
     /// <summary>
     /// Gets the columns schema for a specific table.
@@ -84,6 +96,14 @@ namespace Lorrorio.Data.Connection
       // returned here holds DBNull in them.
       table.Columns.Add("COLUMN_FLAGS", typeof(int));
       table.Columns.Add("NUMERIC_SCALE", typeof(String)).AllowDBNull = true;
+      // DATA_TYPE becomes the OdbcType that the Is...Type checks read, as the other adapters turn
+      // it into their provider types.
+      foreach (DataRow row in table.Rows)
+      {
+        OdbcType odbcType;
+        if (SqlTypes.TryGetValue(Convert.ToInt32(row[Sch.ColumnDataType]), out odbcType))
+          row[Sch.ColumnDataType] = (int)odbcType;
+      }
       return table;
     }
     /// <summary>

@@ -149,8 +149,8 @@ namespace Lorrorio.Tests
             File.SetLastWriteTime(XmlFile, DateTime.Now.AddDays(-1));
             Assert.Equal("LRPeriod", Select(epdmAddIns.LR, (form, tree) => Click(form, "btnInsert")).Name);
             mWeb.Settle(requests + 1);
-            // The download is written to the list's file after the server has answered.
-            for (int i = 0; i < 100 && File.ReadAllText(XmlFile) != served; i++) System.Threading.Thread.Sleep(50);
+            // The download is written to the list's file through the message loop after the server has answered.
+            for (int i = 0; i < 100 && File.ReadAllText(XmlFile) != served; i++) { Application.DoEvents(); Thread.Sleep(50); }
             Assert.Equal(served, File.ReadAllText(XmlFile));
 
             // A list written today is left as it is.

@@ -1,5 +1,8 @@
 # Sourced by build.sh and start.sh: the environment the suite runs in under mono.
 export MONO_IOMAP=all
+# Stack frames carry their source file and line, as on Windows with the symbol files: the log's class
+# and line columns and the trace exclusions read them.
+export MONO_ENV_OPTIONS="--debug${MONO_ENV_OPTIONS:+ $MONO_ENV_OPTIONS}"
 export MONO_REGISTRY_PATH="${MONO_REGISTRY_PATH:-$HOME/.mono/registry}"
 if [ -z "$DISPLAY" ]; then
   export DISPLAY=:97

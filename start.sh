@@ -39,8 +39,10 @@ case "$NAME" in
   desktop)
     # The web site and mail server that the code's settings name (./start.sh website set ...), when on this machine.
     read -r site smtp <<<"$(mono bin/WebsiteHost.exe show)"
-    if [[ $site =~ ^http://127\.0\.0\.1:([0-9]+)$ ]]; then python3 -m http.server "${BASH_REMATCH[1]}" --bind 127.0.0.1 -d examples/website/site >/dev/null 2>&1 & web=$!; fi
-    if [[ $smtp =~ ^127\.0\.0\.1:[0-9]+$ ]]; then /usr/bin/python3 -m aiosmtpd -n -l "$smtp" -c aiosmtpd.handlers.Mailbox "${MAILDIR:-/tmp/lorrorio-mail}" & mail=$!; fi
+    # Each is started only when its port is free (a second start finds the first one's running).
+    free() { ! (exec 3<>"/dev/tcp/127.0.0.1/$1") 2>/dev/null; }
+    if [[ $site =~ ^http://127\.0\.0\.1:([0-9]+)$ ]] && free "${BASH_REMATCH[1]}"; then python3 -m http.server "${BASH_REMATCH[1]}" --bind 127.0.0.1 -d examples/website/site >/dev/null 2>&1 & web=$!; fi
+    if [[ $smtp =~ ^127\.0\.0\.1:([0-9]+)$ ]] && free "${BASH_REMATCH[1]}"; then /usr/bin/python3 -m aiosmtpd -n -l "$smtp" -c aiosmtpd.handlers.Mailbox "${MAILDIR:-/tmp/lorrorio-mail}" & mail=$!; fi
     trap 'kill $web $mail 2>/dev/null' EXIT
     mono bin/Lorrorio.OfficeConnector.Desktop.exe "$@" ;;
   website) exec mono bin/WebsiteHost.exe "$@" ;;

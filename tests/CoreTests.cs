@@ -58,6 +58,9 @@ namespace Lorrorio.Tests
                 Log.Information("Shown", "marker", marker);
                 State.IsTracing = true;
                 Log.Trace("Traced", "marker", marker);
+                Settings.SetCommon(ExclusionsKey, "Methods", nameof(TraceFromExcludedMethod));
+                Core.Config.TraceFilters.Refresh();
+                TraceFromExcludedMethod(marker);
 
                 var lines = LogLines(marker, 2);
                 Assert.Equal("Time\tDomain\tMachine\tUser\tType\tApplication\tAssembly\tClass\tMethod\tLine\tMessage\tState", File.ReadLines(LogFile(DateTime.Today)).First());
@@ -66,12 +69,22 @@ namespace Lorrorio.Tests
                 Assert.All(lines, l => Assert.Equal("CoreTests", l[5]));
                 Assert.Equal(new[] { "Shown", "Traced" }, lines.Select(l => l[10]));
                 Assert.Equal("marker=\"" + marker + "\"", lines[0][11]);
+                // Class and line come from the symbol files (mono reads them when run with --debug).
+                Assert.Equal(new[] { "CoreTests", "CoreTests" }, lines.Select(l => l[7]));
+                Assert.All(lines, l => Assert.NotEqual("0", l[9]));
             }
             finally
             {
                 State.IsTracing = wasTracing;
+                Settings.SetCommon(ExclusionsKey, "Methods", "");
+                Core.Config.TraceFilters.Refresh();
             }
         }
+
+        static readonly string ExclusionsKey = Coreless.iRegKey.Make("Config", "Trace Exclusions");
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        static void TraceFromExcludedMethod(string marker) { Log.Trace("Excluded", "marker", marker); }
 
         [Fact]
         public void Settings_ValueSetIsReadBackInANewProcess()

@@ -16,7 +16,7 @@ namespace Lorrorio.Tests
     {
         class DemoNotice : NotificationMessage
         {
-            public DemoNotice(string id) : base(null, "Reports are refreshed nightly.", new RegistryPersistedNotificationSettings("Tests", id)) { }
+            public DemoNotice(string id, IWin32Window owner = null) : base(owner, "Reports are refreshed nightly.", new RegistryPersistedNotificationSettings("Tests", id)) { }
         }
 
         static string zzReadLog()
@@ -52,13 +52,19 @@ namespace Lorrorio.Tests
         {
             var id = "Notice" + Guid.NewGuid().ToString("N");
             int shown = 0;
-            using (new UiDriver(f => f.GetType().Name == "NotificationBox", f =>
+            using (var owner = new Form())
             {
-                shown++;
-                UiDriver.Find<CheckBox>(f, "chkSuppressMessage").Checked = true;
-                UiDriver.Find<Button>(f, "cmdOK").PerformClick();
-            }))
-                Assert.Equal(DialogResult.OK, new DemoNotice(id).Show());
+                owner.Show();
+                using (new UiDriver(f => f.GetType().Name == "NotificationBox", f =>
+                {
+                    shown++;
+                    UiDriver.Find<CheckBox>(f, "chkSuppressMessage").Checked = true;
+                    UiDriver.Find<Button>(f, "cmdOK").PerformClick();
+                }))
+                    Assert.Equal(DialogResult.OK, new DemoNotice(id, owner).Show());
+                // The window it was shown over can be used again.
+                Assert.True(owner.Enabled);
+            }
             Assert.Equal(1, shown);
             var again = new DemoNotice(id);
             Assert.False(again.IsEnabled);

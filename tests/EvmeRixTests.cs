@@ -48,6 +48,30 @@ namespace Lorrorio.Tests
         }
 
         [Fact]
+        public void IsOCInstalled_IsFalseWhereOfficeConnectorsLibraryIsAbsent()
+        {
+            // The host's folder without Office Connector's library (CommonDesktop), in a domain of its own.
+            string bin = Path.GetDirectoryName(typeof(EvmeRixTests).Assembly.Location);
+            string folder = Path.Combine(Path.GetTempPath(), "evmerix-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            foreach (string file in Directory.GetFiles(bin, "*.dll"))
+                if (Path.GetFileName(file) != "CommonDesktop.dll") File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+            AppDomain domain = AppDomain.CreateDomain("No Office Connector", null, new AppDomainSetup { ApplicationBase = folder });
+            try
+            {
+                domain.DoCallBack(IsOCInstalledHere);
+                Assert.Equal(false, domain.GetData("installed"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        static void IsOCInstalledHere() { AppDomain.CurrentDomain.SetData("installed", Report.IsOCInstalled()); }
+
+        [Fact]
         public void IsValid_OnlyForATemplateMarkedAsAnOfficeConnectorReport()
         {
             string workbook = Path.Combine(Path.GetTempPath(), "evmerix-" + Guid.NewGuid().ToString("N") + ".xls");

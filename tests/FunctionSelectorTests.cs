@@ -52,7 +52,15 @@ namespace Lorrorio.Tests
         readonly WebServer mWeb;
         static readonly string XmlFile = Files.QualifyPath("xmlFunctions.xml", Core.Folders.System.Root);
 
-        public FunctionSelectorTests(WebServer web) { mWeb = web; }
+        public FunctionSelectorTests(WebServer web)
+        {
+            mWeb = web;
+            // Mono's WindowsFormsSynchronizationContext posts through one control, made on the first thread that used
+            // it; the runner may run this class on another thread, whose message loop then has to run the completions.
+            var marshal = new Control();
+            marshal.CreateControl();
+            typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, marshal);
+        }
 
         /// <summary>
         /// Opens the selector for the add-ins and hands its dialog, once shown and filled, to the action.

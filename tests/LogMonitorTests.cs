@@ -276,6 +276,20 @@ namespace Lorrorio.Tests
                 Append(other, "other three");
                 form.WaitForRows(3);
                 Assert.Equal(new[] { "other one", "other two", "other three" }, form.Messages);
+
+                // A file that is no log is refused with a Yes/No question: No keeps it in the box,
+                // Yes goes back to the log being watched.
+                var picker = form.Get<FileBrowserTextBox>("txtOpenLogFile");
+                foreach (var answer in new[] { "No", "Yes" })
+                {
+                    var notALog = Path.Combine(Path.GetDirectoryName(other), answer + ".txt");
+                    File.WriteAllText(notALog, "just text" + Environment.NewLine);
+                    using (new UiDriver(f => f.Controls.OfType<Button>().Any(),
+                                        f => f.Controls.OfType<Button>().OrderBy(b => b.Text.Replace("&", "") == answer ? 0 : 1).First().PerformClick()))
+                        Pick(form, notALog);
+                    Assert.Equal(answer == "No" ? notALog : other, picker.Text);
+                }
+                Assert.Equal(new[] { "other one", "other two", "other three" }, form.Messages);
             }
         }
 

@@ -137,7 +137,8 @@ namespace Lorrorio.Tests
             Assert.Equal("##-###-####", job.Example);
             Assert.Equal("PK-087-9099", job.FormatValue("pk0879099"));
             string formatted = "", error = "";
-            Assert.Equal(ReturnCode.Success, job.Validate("PK-087-9099"));
+            Assert.Equal(ReturnCode.Success, job.Validate("pk0879099", ref formatted));
+            Assert.Equal("PK-087-9099", formatted);
             Assert.Equal(ReturnCode.Fail, job.Validate("PK08790999", ref formatted, ref error));
             Assert.Contains("too long", error);
             Assert.Equal("02-000|02-100 02-200 02-300", descriptions["%13"].ValueList.DefaultValue + "|" + string.Join(" ", descriptions["%13"].ValueList));

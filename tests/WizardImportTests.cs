@@ -224,14 +224,16 @@ namespace Lorrorio.Tests
         [Fact]
         public void Columns_OffersTheDefinedColumnsAndCustomOnes_ButNotFixedOrNull_AndOneMustBeChosen()
         {
-            string[] columns = null;
+            string[] columns = null, glColumns = null;
             var run = Show(null,
                 f => { Select(f, "ucImportType1", "AP Invoice"); Next(f); },
                 f => { Select(f, "ucRecordType1", "invoice"); Next(f); columns = Items(f, "ucColumns1"); Next(f); Assert.Equal("Columns", Title(f)); },
-                // Values stays closed without a column also where the record type was chosen for the user.
-                f => { Click(f, "cmdBack"); Click(f, "cmdBack"); Select(f, "ucImportType1", "GL Entry"); Next(f); Settle(); },
+                // Values stays closed without a column also where the record type was chosen for the user;
+                // the list then holds only that type's columns.
+                f => { Click(f, "cmdBack"); Click(f, "cmdBack"); Select(f, "ucImportType1", "GL Entry"); Next(f); Settle(); glColumns = Items(f, "ucColumns1"); },
                 f => { Click(f, "cmdBack"); Click(f, "cmdFinish"); Settle(); Click(f, "cmdCancel"); });
             Assert.Equal(new[] { "Vendor", "Invoice number", "Invoice date", "Custom Column 6" }, columns);
+            Assert.Equal(new[] { "Account", "Debit", "Credit", "Custom Column 4", "Custom Column 5" }, glColumns);
             Assert.Equal(1, run.Rc);
             Assert.Contains("You must select at least one column.", run.Messages[0]);
         }

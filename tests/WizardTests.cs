@@ -54,6 +54,7 @@ namespace Lorrorio.Tests
                 Button(wizard, "cmdNext").PerformClick();
                 Assert.Same(three, steps.Current);
                 Assert.False(Button(wizard, "cmdNext").Enabled);
+                Assert.True(Button(wizard, "cmdBack").Enabled);
 
                 Button(wizard, "cmdFinish").PerformClick();
                 Assert.Equal(DialogResult.OK, wizard.DialogResult);

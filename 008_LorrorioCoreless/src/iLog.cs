@@ -17,12 +17,13 @@ namespace Lorrorio.Coreless
     public const char ColumnDelimiterChar = '\t'; // Tab
 
     /// <summary>
-    /// The event handler is wired once, before any entry is written.
+    /// The event handlers are wired once, before any entry is written; what is still buffered is written when the process ends.
     /// </summary>
     static iLog()
     {
       mLog = new ApplicationLogger();
       mLog.FilePathChanged += OnFilePathChanged;
+      AppDomain.CurrentDomain.ProcessExit += (sender, e) => mLog.TryFlushBuffer();
     }
 
     public static event EventHandler FilePathChanged;

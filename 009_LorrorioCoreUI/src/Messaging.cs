@@ -37,7 +37,8 @@ namespace Lorrorio.CoreUI
 
         public static DialogResult AuditMessage(string message, MessageBoxIcon icon)
         {
-            return AuditMessage(message, icon, MessageBoxButtons.OK);
+            // A question is answered Yes or No, as NotificationBox reads the Question icon.
+            return AuditMessage(message, icon, icon == MessageBoxIcon.Question ? MessageBoxButtons.YesNo : MessageBoxButtons.OK);
         }
 
         public static DialogResult AuditMessage(string message, MessageBoxIcon icon, MessageBoxButtons buttons)

@@ -229,7 +229,7 @@ namespace Lorrorio.Paris
 		{
 			ReturnCode llReturn = 0;
 			int ilPrevPos = 0, ilStart = 0, ilLen = 0;
-			string slSectionValue = "";
+			string slSectionValue = "", slFormattedValue = "";
 
 			// Unformatting first lets "PK-087-9099" and "PK0879099" pass the same checks. The
 			// length limits below apply to the value without separators.
@@ -282,11 +282,14 @@ namespace Lorrorio.Paris
 					iriInvalidSection = iii;
 					return this.HandleValidationFail(ref srErrorMessage);
 				}
+				// Assembled right to left as FormatValue does, each section followed by its separator.
+				slFormattedValue = slFormattedSectionValue + section.Separator + slFormattedValue;
 				ilPrevPos -= ilLen;
 			}
 
 			// This is 0 only when every section passed. With no sections, any value inside the
 			// length limits is accepted.
+			srFormattedValue = slFormattedValue;
 			return llReturn;
 		}
 

@@ -77,7 +77,7 @@ namespace ParisExample
             {
                 string formatted = "", error = "";
                 Console.WriteLine("Validate '" + value + "': " + (job.Validate(value, ref formatted, ref error) == ReturnCode.Success ? "valid" : error)
-                    + "; formatted " + job.FormatValue(value));
+                    + "; formatted " + formatted + "; FormatValue " + job.FormatValue(value));
             }
 
             string macro = Path.Combine(folder.Path, "Month end.mac");

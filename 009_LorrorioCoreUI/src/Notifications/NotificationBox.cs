@@ -15,8 +15,8 @@ namespace Lorrorio.CoreUI.Notifications
         private NotificationMessage mMessage;
 
         /// <summary>
-        /// Starts as DialogResult.None and stays so unless a button handler sets it; Hide() ends
-        /// ShowDialog without assigning DialogResult.
+        /// Starts as DialogResult.None and stays so unless a button handler sets it; the handler
+        /// then ends ShowDialog by setting the form's DialogResult to it.
         /// </summary>
         private DialogResult mResponse;
 
@@ -171,15 +171,15 @@ namespace Lorrorio.CoreUI.Notifications
             mResponse = mMessage.Icon == MessageBoxIcon.Question
                 ? DialogResult.Yes
                 : DialogResult.OK;
-            // Hide rather than Close, so FormClosing is not raised with UserClosing and is not
-            // turned into a No.
-            this.Hide();
+            // A DialogResult rather than Close, so FormClosing is not raised with UserClosing and
+            // is not turned into a No; ending the dialog by Hide() leaves the owner disabled under mono.
+            this.DialogResult = mResponse;
         }
 
         private void cmdNo_Click(Object sender, EventArgs e)
         {
             mResponse = System.Windows.Forms.DialogResult.No;
-            this.Hide();
+            this.DialogResult = mResponse;
         }
 
         private void frmNotify_FormClosing(object sender, FormClosingEventArgs e)
@@ -187,8 +187,8 @@ namespace Lorrorio.CoreUI.Notifications
             // If the user clicks the "X" button, treat that as a "No" response
             if (e.CloseReason == CloseReason.UserClosing && mResponse == DialogResult.None)
             {
-                // Cancelling the close keeps the form alive; cmdNo_Click then records No and hides
-                // it, which ends ShowDialog.
+                // Cancelling the close keeps the form alive; cmdNo_Click then records No, which
+                // ends ShowDialog.
                 e.Cancel = true;
                 cmdNo_Click(this, new EventArgs());
             }

@@ -84,6 +84,7 @@ namespace Lorrorio.OC.Import.Wizard.Controls {
 		//Set up UI controls, including populating fields and auto-selecting items
 		private void zzInitUI (cRecordType ovRecordType, CustomLayout ovLayout) {
 			listView1.ColumnHeaders = new ColumnHeader[] { StandardListView.NewColHeader(ovRecordType.Title + " Columns") };
+			listView1.Items.Clear();
 			zzInitUI_LoadColumns(ovRecordType, ovLayout);
 			ListViewHelper.SetSelectedItem(listView1, 0, false);
 		}

@@ -19,6 +19,11 @@ namespace Lorrorio.Tests
             public DemoNotice(string id, IWin32Window owner = null) : base(owner, "Reports are refreshed nightly.", new RegistryPersistedNotificationSettings("Tests", id)) { }
         }
 
+        class DemoQuestion : NotificationMessage
+        {
+            public DemoQuestion(IWin32Window owner) : base(owner, "Replace the report?", new RegistryPersistedNotificationSettings("Tests", "Question" + Guid.NewGuid().ToString("N")), MessageBoxIcon.Question) { }
+        }
+
         static string zzReadLog()
         {
             Thread.Sleep(1500);
@@ -69,6 +74,18 @@ namespace Lorrorio.Tests
             var again = new DemoNotice(id);
             Assert.False(again.IsEnabled);
             Assert.Equal(DialogResult.OK, again.Show());
+        }
+
+        [Fact]
+        public void Question_ClosedByItsTitleBar_IsANo_AndFreesItsOwner()
+        {
+            using (var owner = new Form())
+            {
+                owner.Show();
+                using (new UiDriver(f => f.GetType().Name == "NotificationBox", f => f.Close()))
+                    Assert.Equal(DialogResult.No, new DemoQuestion(owner).Show());
+                Assert.True(owner.Enabled);
+            }
         }
 
         [Fact]

@@ -187,9 +187,8 @@ namespace Lorrorio.CoreUI.Notifications
             // If the user clicks the "X" button, treat that as a "No" response
             if (e.CloseReason == CloseReason.UserClosing && mResponse == DialogResult.None)
             {
-                // Cancelling the close keeps the form alive; cmdNo_Click then records No, which
-                // ends ShowDialog.
-                e.Cancel = true;
+                // The close goes on and ends ShowDialog; cmdNo_Click records No. Cancelling it
+                // instead would keep the dialog open under mono.
                 cmdNo_Click(this, new EventArgs());
             }
         }

@@ -43,7 +43,7 @@ case "$NAME" in
     free() { ! (exec 3<>"/dev/tcp/127.0.0.1/$1") 2>/dev/null; }
     if [[ $site =~ ^http://127\.0\.0\.1:([0-9]+)$ ]] && free "${BASH_REMATCH[1]}"; then python3 -m http.server "${BASH_REMATCH[1]}" --bind 127.0.0.1 -d examples/website/site >/dev/null 2>&1 & web=$!; fi
     if [[ $smtp =~ ^127\.0\.0\.1:([0-9]+)$ ]] && free "${BASH_REMATCH[1]}"; then /usr/bin/python3 -m aiosmtpd -n -l "$smtp" -c aiosmtpd.handlers.Mailbox "${MAILDIR:-/tmp/lorrorio-mail}" & mail=$!; fi
-    trap 'kill $web $mail 2>/dev/null' EXIT
+    trap 'kill $web $mail 2>/dev/null||:' EXIT
     mono bin/Lorrorio.OfficeConnector.Desktop.exe "$@" ;;
   website) exec mono bin/WebsiteHost.exe "$@" ;;
   octasks)

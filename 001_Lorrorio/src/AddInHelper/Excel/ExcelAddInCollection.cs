@@ -523,8 +523,8 @@ namespace Lorrorio.AddInHelper.Excel
         }
 
         /// <summary>
-        /// Compares against a fresh read of the registry. Only entries held in memory are checked,
-        /// so ones found only in the registry do not count as a change.
+        /// Compares against a fresh read of the registry. An entry found on only one side counts
+        /// as a change.
         /// </summary>
         bool zzRequiresUpdating()
         {

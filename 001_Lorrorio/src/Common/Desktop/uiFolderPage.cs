@@ -27,6 +27,7 @@ namespace Lorrorio.Common.Desktop
         private ListViewColumnSorter mListViewColumnSorter1;
         private IntervalTracker mLvwResizeTracker;
         private List<FolderFile> mBackingCollection;
+        private readonly object mBackingLock = new object();
         private ucMessagePanel ucMessagePanel1;
         #endregion
         #region Constructors
@@ -96,6 +97,7 @@ namespace Lorrorio.Common.Desktop
                 listFileView.BeginInvoke(new MethodInvoker(() => {
                     SetFocusToListView();
                 }));
+                return;
             }
             else
                 ListViewHelper.SetSelectedItem(listFileView, mFolderPage.SelectedItemPath);
@@ -319,11 +321,13 @@ namespace Lorrorio.Common.Desktop
             try {
                 // The folder is scanned only while the backing collection is empty, so an empty
                 // folder is rescanned on every call.
-                if (mBackingCollection.Count == 0)
-                    LoadFolderFiles();
+                lock (mBackingLock) {
+                    if (mBackingCollection.Count == 0)
+                        LoadFolderFiles();
 
-                foreach (FolderFile folderFile in mBackingCollection)
-                    AddListViewItemInvoke(folderFile.File);
+                    foreach (FolderFile folderFile in mBackingCollection)
+                        AddListViewItemInvoke(folderFile.File);
+                }
             }
             catch (Exception ex) {
                 Log.Exception(ex);
@@ -587,7 +591,8 @@ namespace Lorrorio.Common.Desktop
         void RemoveFromBackingCollection(string path)
         {
             try {
-                mBackingCollection.RemoveAll(fileInfo => fileInfo.File.FullName == path);
+                lock (mBackingLock)
+                    mBackingCollection.RemoveAll(fileInfo => fileInfo.File.FullName == path);
             }
             catch (Exception ex) {
                 Log.Exception(ex, "path", path);
@@ -620,7 +625,8 @@ namespace Lorrorio.Common.Desktop
         void AddToBackingCollection(FileInfo path)
         {
             try {
-                mBackingCollection.Add(new FolderFile(path));
+                lock (mBackingLock)
+                    mBackingCollection.Add(new FolderFile(path));
             }
             catch (Exception ex) {
                 Log.Exception(ex, "path", path);
@@ -896,7 +902,9 @@ namespace Lorrorio.Common.Desktop
                 return;
             }
 
-            int count = mBackingCollection.Count();
+            int count;
+            lock (mBackingLock)
+                count = mBackingCollection.Count();
             toolStripStatusCountLabel.Text = count + " " + Str.PluralStr("item", count)
                                              + " in";
             toolStripStatusLabel.Text = mFolderPage.FolderPath;
@@ -970,17 +978,20 @@ namespace Lorrorio.Common.Desktop
 
         #region GetFilteredFiles
         /// <summary>
-        /// With no filter this returns the backing list itself rather than a copy. A match is a
+        /// With no filter this returns a copy of the whole backing list. A match is a
         /// case-insensitive substring of the file name including its extension, e.g. filter "REP"
         /// matches "monthly report.xlsx".
         /// </summary>
         List<FolderFile> GetFilteredList()
         {
-            if (!IsFilterTextAvailable)
-                return mBackingCollection;
+            if (!IsFilterTextAvailable) {
+                lock (mBackingLock)
+                    return new List<FolderFile>(mBackingCollection);
+            }
             else {
                 List<FolderFile> backingCollection = new List<FolderFile>();
-                backingCollection.AddRange(mBackingCollection);
+                lock (mBackingLock)
+                    backingCollection.AddRange(mBackingCollection);
 
                 List<FolderFile> filteredFiles = backingCollection.Where(s => s.File.Name.IndexOf(FilterText, StringComparison.OrdinalIgnoreCase) != -1)
                                               .ToList();

@@ -84,7 +84,7 @@ namespace Lorrorio.Common.FunctionSelector
           Parameters voParameter = new Parameters()
           {
             Parameter = vsParameter[0],
-            ParameterValue = vsParameter[1]
+            ParameterValue = vsParameter.Length > 1 ? Uri.UnescapeDataString(vsParameter[1]) : string.Empty
           };
 
           //add the parameter to the list

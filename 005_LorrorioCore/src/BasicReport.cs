@@ -67,7 +67,8 @@ namespace Lorrorio.Core
             if (logoFile.Substring(0,4).ToUpper() != "HTTP" && !System.IO.File.Exists(logoFile))
                 return "";
 
-            return "<img src=\"file:///" + logoFile + "\">" + Environment.NewLine;
+            string srcPrefix = logoFile.Substring(0,4).ToUpper() == "HTTP" ? "" : "file:///";
+            return "<img src=\"" + srcPrefix + logoFile + "\">" + Environment.NewLine;
         }
 
         private string zzHTMLStyle()

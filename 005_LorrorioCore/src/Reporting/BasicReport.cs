@@ -69,7 +69,7 @@ namespace Lorrorio.Core.Reporting {
         return string.Empty;
       if (pathToLogo.Substring(0, 4).ToUpper() != "HTTP" && !File.Exists(pathToLogo))
         return string.Empty;
-      return "<img src=\"file:///" + pathToLogo + "\">" + Environment.NewLine;
+      return "<img src=\"" + (pathToLogo.Substring(0, 4).ToUpper() == "HTTP" ? "" : "file:///") + pathToLogo + "\">" + Environment.NewLine;
     }
     #endregion
 

@@ -69,8 +69,8 @@ namespace Lorrorio.Core.Data
         {
             try
             {
-                // DBNull becomes an empty string, which fails on columns that aren't strings.
-                destRow[columnName] = sourceRow[columnName] is System.DBNull ? string.Empty : sourceRow[columnName];
+                // DBNull becomes an empty string in string columns and stays DBNull in other columns.
+                destRow[columnName] = sourceRow[columnName] is System.DBNull ? (destRow.Table.Columns[columnName].DataType == typeof(string) ? (object)string.Empty : System.DBNull.Value) : sourceRow[columnName];
             }
             catch (COMException x)
             {

@@ -7,13 +7,13 @@ namespace Lorrorio.Core.Folders {
 	public static class Data {
 
 		public static string Root(Scope scope = Scope.AllUsers) {
-			return iData.Root(scope);
+			return iData.Root((iData.Scope)scope);
 		}
 		public static string Common(Scope scope) {
-			return iData.Common(scope);
+			return iData.Common((iData.Scope)scope);
 		}
 		public static string ComponentResources(Scope scope) {
-			return iData.ComponentResources(scope);
+			return iData.ComponentResources((iData.Scope)scope);
 		}
 
 		public static string Temp {

@@ -129,7 +129,7 @@ namespace Lorrorio.Core {
 
         /// <summary>
         /// Yields "count=&gt;target,target"; "null" when there is no delegate; a static handler has
-        /// a null Target and would throw on ToString.
+        /// a null Target and is written as an empty entry.
         /// </summary>
         static string InvocationList(MulticastDelegate multicastDelegate)
         {
@@ -139,7 +139,7 @@ namespace Lorrorio.Core {
             var text = "";
             if (multicastDelegate != null)
             {
-                foreach (var item in i) { text += "," + item.Target.ToString(); }
+                foreach (var item in i) { text += "," + item.Target?.ToString(); }
             }
 
             return string.Format("{0}=>{1}", i.Length, text.TrimStart(','));

@@ -47,6 +47,7 @@ namespace Lorrorio.Core.Net {
 			if (e.Error != null) {
 				Log.Exception(e.Error, MemberState);
 				DownloadError?.Invoke(this, EventArgs.Empty);
+				return;
 			}
 
 			ProgressPercentage = 100;

@@ -56,14 +56,15 @@ namespace Lorrorio.Core {
                 ManagementObject o = new ManagementObject();
                 {
                     monkeyWrench = "Win32_LogicalDisk='{0}'";
-                    o.Path = new ManagementPath(string.Format(monkeyWrench, path));
+                    string drive = path.Substring(0, Math.Min(2, path.Length));
+                    o.Path = new ManagementPath(string.Format(monkeyWrench, drive));
                     monkeyWrench = "DriveType";
                     // Only network drives are rewritten; for a local drive the path is left alone
                     // and the result is false.
                     if (Convert.ToInt32((o[monkeyWrench])) == Convert.ToInt32(DriveType.Network))
                     {
                         monkeyWrench = "ProviderName";
-                        path = Convert.ToString(o[monkeyWrench]);
+                        path = Convert.ToString(o[monkeyWrench]) + path.Substring(drive.Length);
                     }
                 }
 

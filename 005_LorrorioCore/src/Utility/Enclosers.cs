@@ -176,7 +176,7 @@ namespace Lorrorio.Core.Utility
         /// <param name="expression">Must be a functionally valid expression where a Right encloser MUST exist after a Left encloser</param>
         /// <param name="left">The Left encloser to check for</param>
         /// <param name="right">The Right encloser which is expected to exist after Left encloser</param>
-        /// <returns>The position of the first <paramref name="right"/> encloser without a preceding <paramref name="left"/> encloser, the expression length if a <paramref name="left"/> encloser is left unmatched, otherwise 0 (0 means balanced enclosers)</returns>
+        /// <returns>The 1-based position of the first <paramref name="right"/> encloser without a preceding <paramref name="left"/> encloser, the expression length if a <paramref name="left"/> encloser is left unmatched, otherwise 0 (0 means balanced enclosers)</returns>
         private static int zzFindUnmatchedEncloser(string expression, string left, string right)
         {
             var leftAwaitingMatch = 0;
@@ -192,7 +192,7 @@ namespace Lorrorio.Core.Utility
                 else if (expression.Substring(c, 1) == right)
                 {
                     if (leftAwaitingMatch < 1)
-                        return c;
+                        return c + 1;
                     else
                         leftAwaitingMatch--;
                 }
@@ -256,7 +256,7 @@ namespace Lorrorio.Core.Utility
         /// <returns>The delimited string of newly enclosed members; if no members, then null</returns>
         public static string EncloseStrListMembers(string strList, out System.Collections.Generic.List<string> members, string delimiter = ",", string leftAndRightEnclosers = "\"\"", string escapeCharacter = "\"")
         {
-            StrList2UnenclosedCollection(strList, delimiter, leftAndRightEnclosers, strList, out members);
+            StrList2UnenclosedCollection(strList, delimiter, leftAndRightEnclosers, escapeCharacter, out members);
             var result = string.Empty;
             for (var i = 0; i < members.Count; i++)
             {
@@ -324,7 +324,11 @@ namespace Lorrorio.Core.Utility
                     nextChar = (strList + "\0").Substring(charIndex, 1);
 
                     // handle members that contain embedded delimiters & enclosers; handle escapeCharacters
-                    if (character == escapeCharacter && specialChars.Contains(nextChar))
+                    // An escape that is also the encloser escapes only a doubled escape inside a
+                    // block, and opens a block at the start of a member.
+                    if (character == escapeCharacter && specialChars.Contains(nextChar)
+                        && !(insideLeftRightEnclosers && character == rightEncloser && nextChar != escapeCharacter)
+                        && !(!insideLeftRightEnclosers && character == leftEncloser && member.Length == 0))
                     {
                         // The escape test runs before the encloser state is checked. An escaped
                         // delimiter or encloser therefore never ends a member or a quoted block.
@@ -332,7 +336,7 @@ namespace Lorrorio.Core.Utility
                         // skips past the escaped one.
                         charIndex += 1;
                         member = member + escapeCharacter + nextChar; // it is important to keep the escape characters at this point
-                        nextChar = strList.Substring(charIndex, 1);
+                        nextChar = (strList + "\0").Substring(charIndex, 1);
                     }
                     else if (insideLeftRightEnclosers)
                     { // inside enclosers

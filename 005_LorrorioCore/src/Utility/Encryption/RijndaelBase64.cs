@@ -24,7 +24,7 @@ namespace Lorrorio.Core.Utility.Encryption
                 return "";
             }
 
-            byte[] bytesEnc = Encoding.ASCII.GetBytes(text.ToCharArray());
+            byte[] bytesEnc = Encoding.UTF8.GetBytes(text.ToCharArray());
             return Convert.ToBase64String(base.Encrypt(bytesEnc, password));
         }
 

@@ -101,6 +101,9 @@ namespace Lorrorio.Core.Utility
         [DllImport("shell32.dll", CharSet = CharSet.Unicode)]
         private static extern IntPtr SHGetFileInfo(string pszPath, int dwAttributes, out SHFILEINFO psfi, uint cbfileInfo, SHGFI uFlags);
 
+        [DllImport("user32.dll", SetLastError = true)]
+        private static extern bool DestroyIcon(IntPtr hIcon);
+
         public static Icon GetIcon(IconType IconType, string Path, bool UseSmallIcon = true)
         {
             return zzGetIcon(IconType, Path, UseSmallIcon);
@@ -132,7 +135,13 @@ namespace Lorrorio.Core.Utility
             SHGetFileInfo(strPath, shfileAttribute(iconType), out shfi, (uint)cbSizeInfo, uFlags);
 
             // The icon is returned in the hIcon member of the shfi structure
-            return Icon.FromHandle(shfi.hIcon);
+            Icon icon;
+            using (Icon wrapper = Icon.FromHandle(shfi.hIcon))
+            {
+                icon = (Icon)wrapper.Clone();
+            }
+            DestroyIcon(shfi.hIcon);
+            return icon;
         }
 
         private static int shfileAttribute(IconType iconType)

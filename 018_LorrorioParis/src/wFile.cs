@@ -289,7 +289,8 @@ namespace Lorrorio.Paris
                 else
                 {
                     //kill file if exists
-                    Directory.CreateDirectory(Path.GetDirectoryName(this.filePath));
+                    if (!string.IsNullOrEmpty(Path.GetDirectoryName(this.filePath)))
+                        Directory.CreateDirectory(Path.GetDirectoryName(this.filePath));
                     // The existing file is deleted first, so the Output-mode open below starts
                     // from an empty file.
                     Files.SafeKill(this.filePath, true);

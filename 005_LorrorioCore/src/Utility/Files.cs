@@ -255,7 +255,11 @@ namespace Lorrorio.Core.Utility
             try
             {
                 //Make sure output directory exists
-                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(fileName));
+                string directory = System.IO.Path.GetDirectoryName(fileName);
+                if (!string.IsNullOrEmpty(directory))
+                {
+                    System.IO.Directory.CreateDirectory(directory);
+                }
 
                 if (overwrite)
                 {

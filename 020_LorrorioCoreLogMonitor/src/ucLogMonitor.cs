@@ -261,7 +261,7 @@ namespace Lorrorio.Core.LogMonitor
 
 					// Waits until 1500 ms have passed since the last interaction. With a 1300 ms
 					// timer, the resize lands on the first or second tick after that.
-					if (Utility.IntervalTracker.UnsignedTickCount - mLastInteraction < 1500) return;
+					if (((Utility.IntervalTracker.UnsignedTickCount - mLastInteraction) & int.MaxValue) < 1500) return;
 					ResizeGridColumns();
 					// From here on, ticks only autoscroll until an interaction or a file load sets
 					// a timestamp again.

@@ -58,9 +58,9 @@ namespace Lorrorio.Core.Utility
         {
             get
             {
-                // If the masked count wraps between Reset and now, this difference goes negative
-                // and IsElapsed stays false until the count passes the start again.
-                return UnsignedTickCount - InitialTickCount;
+                // Masking the difference keeps it correct when the masked count wraps between
+                // Reset and now.
+                return (UnsignedTickCount - InitialTickCount) & int.MaxValue;
             }
         }
 

@@ -157,7 +157,7 @@ namespace Lorrorio.CoreUI.Monitoring {
 
 			// A gap of more than 850 ms since the previous line starts a new batch, which gets the
 			// next band colour and a column autosize.
-			if (Environment.TickCount > this.mLastTickCount + 850) {
+			if (unchecked(Environment.TickCount - this.mLastTickCount) > 850) {
 				this.zzNewBatchDetected();
 			}
 

@@ -268,7 +268,14 @@ namespace Lorrorio.Core.Utility
                 Process[] processes = GetProcesses(appName);
                 foreach (Process process in processes)
                 {
-                    process.Kill();
+                    try
+                    {
+                        process.Kill();
+                    }
+                    catch (Exception exc)
+                    {
+                        Log.Exception(exc, "appName", appName);
+                    }
                 }
             }
 
@@ -278,11 +285,18 @@ namespace Lorrorio.Core.Utility
                 foreach (Process process in processes)
                 {
                     // MainModule can throw for processes of another bitness or privilege level;
-                    // the exception aborts the loop and is logged by the calling method.
-                    string processFolder = Path.GetDirectoryName(process.MainModule.FileName);
-                    if (Core.Folders.Folder.ComparePaths(processFolder, folder))
+                    // such a process is logged and skipped, and the loop continues.
+                    try
                     {
-                        process.Kill();
+                        string processFolder = Path.GetDirectoryName(process.MainModule.FileName);
+                        if (Core.Folders.Folder.ComparePaths(processFolder, folder))
+                        {
+                            process.Kill();
+                        }
+                    }
+                    catch (Exception exc)
+                    {
+                        Log.Exception(exc, "appName", appName, "folder", folder);
                     }
                 }
             }

@@ -22,11 +22,11 @@ namespace Lorrorio.Core.Utility
 
         public static Regex Get(string pattern, RegexOptions options)
         {
-            // The cache is keyed by pattern only. A pattern cached once is returned with its first
-            // options, whatever options are passed later.
-            if (mCollection.ContainsKey(pattern))
+            // The cache is keyed by options and pattern, so each options set gets its own regex.
+            string key = (int)options + ":" + pattern;
+            if (mCollection.ContainsKey(key))
             {
-                return mCollection[pattern];
+                return mCollection[key];
             }
 
             return Add(pattern, options);
@@ -36,7 +36,7 @@ namespace Lorrorio.Core.Utility
             Regex rex = new Regex(pattern, options);
             // The dictionary is not locked; two threads adding the same new pattern at once can
             // make Add throw a duplicate-key exception.
-            mCollection.Add(pattern, rex);
+            mCollection.Add((int)options + ":" + pattern, rex);
             return rex;
         }
     }

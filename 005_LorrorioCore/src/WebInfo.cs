@@ -138,12 +138,12 @@ namespace Lorrorio.Core {
 		/// no keys are given.
 		/// </summary>
 		public static string GetCommonValueRequired(params string[] KeyNames) {
-			return zGetValueUnsafe(smcCommonKey, KeyNames);
+			return zGetValueUnsafe(smcCommonKey, KeyNames) ?? "";
 		}
 
 		private static string zGetValue(string svDefault, string svParentKey, string[] svSubKeys) {
 			try {
-				return zGetValueUnsafe(svParentKey, svSubKeys);
+				return zGetValueUnsafe(svParentKey, svSubKeys) ?? svDefault;
 			} catch {
 				return svDefault;
 			}
@@ -162,9 +162,9 @@ namespace Lorrorio.Core {
 			for (int i = 0; i < vi; i++) {
 				Str.AppendText(ref vsXPath, svaSubKeys[i], "/");
 			}
-			// A missing element gives a null node and throws here; a missing attribute returns an
-			// empty string, not the default.
-			return ((XmlElement)omsInfoFile.SelectSingleNode(vsXPath)).GetAttribute(svaSubKeys[vi]);
+			// A missing element gives a null node and throws here; a missing attribute gives null,
+			// which the defaulting getters turn into their default and the required one into "".
+			return ((XmlElement)omsInfoFile.SelectSingleNode(vsXPath)).GetAttributeNode(svaSubKeys[vi])?.Value;
 		}
 	}
 }

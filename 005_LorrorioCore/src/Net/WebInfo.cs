@@ -139,7 +139,7 @@ namespace Lorrorio.Core.Net
         /// <param name="keyNames">Array of key names to be retrieved in order</param>
         public static string GetAppValueRequired(params string[] KeyNames)
         {
-            return zzGetValueUnsafe(App.Family, KeyNames);
+            return zzGetValueUnsafe(App.Family, KeyNames) ?? "";
         }
 
         /// <summary>
@@ -185,7 +185,7 @@ namespace Lorrorio.Core.Net
         /// <param name="keyNames">Array of key names to be retrieved in order</param>
         public static string GetCommonValueRequired(params string[] KeyNames)
         {
-            return zzGetValueUnsafe(cCommonKey, KeyNames);
+            return zzGetValueUnsafe(cCommonKey, KeyNames) ?? "";
         }
 
         /// <summary>
@@ -198,7 +198,7 @@ namespace Lorrorio.Core.Net
         {
             try
             {
-                return zzGetValueUnsafe(parentKey, subKeys);
+                return zzGetValueUnsafe(parentKey, subKeys) ?? defaultValue;
             }
             catch
             {
@@ -229,8 +229,8 @@ namespace Lorrorio.Core.Net
             // A missing node returns null, and the next line then throws NullReferenceException.
             // The lookup also throws when the document never loaded.
             var element = (XmlElement)mInfoFile.SelectSingleNode(path);
-            // Return the value
-            return element.GetAttribute(subKeys[lastPosition]);
+            // A missing attribute gives null, which zzGetValue turns into its default.
+            return element.GetAttributeNode(subKeys[lastPosition])?.Value;
         }
         #endregion
     }

@@ -428,6 +428,7 @@ namespace Lorrorio.Core
                 // The share path must be a prefix of the logical path; the comparison is case
                 // sensitive.
                 if (logicalPath.IndexOf(shareInfo.sPath) != 0) { return; }  //this shared path is not for this share
+                if (currPathLen > 3 && logicalPath.Length > currPathLen && logicalPath[currPathLen] != '\\') { return; }  //prefix ends inside a folder name
 
                 maxPathLen = currPathLen;
                 // For a root share path of length 3 the slice keeps the backslash after the drive;

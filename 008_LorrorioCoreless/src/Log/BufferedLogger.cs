@@ -73,11 +73,12 @@ namespace Lorrorio.Coreless.Log
 
         private int mLineCount;
         private StringBuilder mBuffer;
+        private readonly Object mSync = new Object();
         private Timer mTimer;
 
         private void StartFlushTimer()
         {
-            // Flushes every 800 ms on a thread-pool thread. The buffer isn't locked, so it is
+            // Flushes every 800 ms on a thread-pool thread. The buffer is locked, since it is
             // shared with threads calling AppendLine.
             mTimer = new Timer(800);
             mTimer.Elapsed += new ElapsedEventHandler(mTimer_Elapsed);
@@ -94,34 +95,37 @@ namespace Lorrorio.Coreless.Log
         /// </summary>
         public void TryFlushBuffer()
         {
-            // Nothing is written for an empty buffer, so no header-only file is created.
-            if (mLineCount < 1)
-                return;
+            lock (mSync)
+            {
+                // Nothing is written for an empty buffer, so no header-only file is created.
+                if (mLineCount < 1)
+                    return;
 
-            try
-            {
-                HandleColumnHeaders();
-                File.AppendAllText(Path, mBuffer.ToString());
-                ResetBuffer();
-            }
-            catch (DirectoryNotFoundException)
-            {
-                // The folder is created, but this batch stays buffered and is retried on the next
-                // flush.
-                CreateLogFolder();
-            }
-            catch (IOException)
-            { }
-            catch (UnauthorizedAccessException)
-            { }
-            catch (Exception)
-            { }
-            finally
-            {
-                // Runs whether or not the write worked. After a successful write the count is 0,
-                // so only a failed write with more than 100 lines leads to a dump.
-                if (mLineCount > 100)
-                    DumpAndRun();
+                try
+                {
+                    HandleColumnHeaders();
+                    File.AppendAllText(Path, mBuffer.ToString());
+                    ResetBuffer();
+                }
+                catch (DirectoryNotFoundException)
+                {
+                    // The folder is created, but this batch stays buffered and is retried on the next
+                    // flush.
+                    CreateLogFolder();
+                }
+                catch (IOException)
+                { }
+                catch (UnauthorizedAccessException)
+                { }
+                catch (Exception)
+                { }
+                finally
+                {
+                    // Runs whether or not the write worked. After a successful write the count is 0,
+                    // so only a failed write with more than 100 lines leads to a dump.
+                    if (mLineCount > 100)
+                        DumpAndRun();
+                }
             }
         }
 
@@ -158,13 +162,16 @@ namespace Lorrorio.Coreless.Log
 
         public virtual void AppendLine(String text)
         {
-            mBuffer.Append(text + Environment.NewLine);
-            mLineCount++;
+            lock (mSync)
+            {
+                mBuffer.Append(text + Environment.NewLine);
+                mLineCount++;
 
-            // A flush runs every time the count goes above 50; if writes keep failing, the buffer
-            // grows until DumpAndRun clears it above 100.
-            if (mLineCount > 50)
-                TryFlushBuffer();
+                // A flush runs every time the count goes above 50; if writes keep failing, the buffer
+                // grows until DumpAndRun clears it above 100.
+                if (mLineCount > 50)
+                    TryFlushBuffer();
+            }
         }
     }
 }

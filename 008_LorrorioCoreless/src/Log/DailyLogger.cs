@@ -51,7 +51,7 @@ namespace Lorrorio.Coreless.Log
         /// </summary>
         public static EntryType EntryTypeEnum(String fromText)
         {
-            // Only "TRACE" is recognised, in any case; every other name maps to Uninitialized. A
+            // Any enum name is recognised, in any case; an unknown name maps to Uninitialized. A
             // null argument throws.
             String type = fromText.ToUpper();
 
@@ -59,6 +59,20 @@ namespace Lorrorio.Coreless.Log
             {
                 case "TRACE":
                     return EntryType.Trace;
+                case "INFORMATION":
+                    return EntryType.Information;
+                case "ACTION":
+                    return EntryType.Action;
+                case "PROMPT":
+                    return EntryType.Prompt;
+                case "WARNING":
+                    return EntryType.Warning;
+                case "EXCEPTION":
+                    return EntryType.Exception;
+                case "INNEREXCEPTION":
+                    return EntryType.InnerException;
+                case "DEVELOPERALERT":
+                    return EntryType.DeveloperAlert;
 
                 default:
                     return EntryType.Uninitialized;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 
 namespace Lorrorio.Coreless
@@ -278,10 +279,11 @@ namespace Lorrorio.Coreless
       string date1 = Convert.ToString(Value);
       // Text containing '/', '\' or '-' is treated as delimited. Any other text is treated as
       // packed digits whose layout depends on its length.
-      string format1 = (date1.IndexOfAny(new char[] { '/', '\\', '-' }) > -1) ? zCnvDateDelimited(date1) : zCnvDateNonDelimited(date1);
+      bool delimited = date1.IndexOfAny(new char[] { '/', '\\', '-' }) > -1;
+      string format1 = delimited ? zCnvDateDelimited(date1) : zCnvDateNonDelimited(date1);
       try
       {
-        if (DateTime.TryParse(format1, out date))
+        if (delimited ? DateTime.TryParse(format1, out date) : DateTime.TryParseExact(format1, "dd-MM-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
         {
           nullableDate = date;
           return true;
@@ -361,8 +363,8 @@ namespace Lorrorio.Coreless
         // Form "dd-mm-yy" or "ddmm-yy"
         case 6:
           {
-            // Example: "140322" gives "14-03-2022". The result is still parsed with the current
-            // culture, so the day and month order depends on the machine's locale.
+            // Example: "140322" gives "14-03-2022". The result is parsed as day-month-year
+            // regardless of the machine's locale.
             string day = date.Substring(0, 2);
             string month = date.Substring(2, 2);
             string year = "20" + date.Substring(date.Length - 2);

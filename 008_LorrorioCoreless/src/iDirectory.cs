@@ -107,9 +107,8 @@ namespace Lorrorio.Coreless
         }
         catch (IOException exception)
         {
-          // Without overwrite, an IOException is treated as an existing target and skipped, even
-          // when it has another cause.
-          if (!overwrite)
+          // Without overwrite, an IOException is skipped only when the target already exists.
+          if (!overwrite && File.Exists(tempPath))
           {
             iLog.Trace("Skipping extant file", "overwrite", overwrite, "fullPath", tempPath);
             continue;

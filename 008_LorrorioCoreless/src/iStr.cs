@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -173,7 +174,7 @@ namespace Lorrorio.Coreless
                 else if (zzIsArrayTypeHandled(currentItem, out text))
                 { }
                 else if (currentItem.GetType().IsArray)
-                    text = ParamArrayToString(delimiter, (object[])currentItem);
+                    text = ParamArrayToString(delimiter, ((Array)currentItem).Cast<Object>().ToArray());
                 else if (item == items - 1)
                 {
                     // Just append last item - no name

@@ -25,7 +25,7 @@ namespace Lorrorio.CoreUI.Controls {
 						dataGridView.Columns[i].Width += additionalWidthAfterAutofit;
 					actualRequiredWidth += dataGridView.Columns[i].Width;
 				} else
-					dataGridView.Columns[i].Width = 0;
+					dataGridView.Columns[i].Width = dataGridView.Columns[i].MinimumWidth;
 			}
 
 			// The 10 pixel margin keeps a grid that is only just wide enough from stretching its

@@ -465,7 +465,7 @@ namespace Lorrorio.CoreUI.Controls
                 if (itemCount < 1) { return ReturnCode.Successful; }
 
                 // The search starts from the selected row, and that row itself is tested last.
-                if (lvwList.SelectedItems.Count == 0) { index = 1; }
+                if (lvwList.SelectedItems.Count == 0) { index = searchBackwards ? 1 : itemCount; }
                 else { index = lvwList.SelectedItems[0].Index; }
                 startIndex = index;
 

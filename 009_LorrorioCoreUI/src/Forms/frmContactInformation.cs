@@ -42,7 +42,10 @@ namespace Lorrorio.CoreUI.Forms
         {
             // Saving happens before the close, so the user control still holds the entered values
             // when they are written.
-            this.Save();
+            if (!this.Save())
+            {
+                return;
+            }
 
             this.Close(DialogResult.OK, false);
         }

@@ -299,6 +299,10 @@ namespace Lorrorio.CoreUI.Monitoring {
 
 		private void ClearGrid() {
 			this.dgvLog.Rows.Clear();
+			this.nmMatchingCells.Clear();
+			this.imnTotalMatches = 0;
+			this.imiCurrentMatch = -1;
+			this.findScroller1.UpdateMatches(0, this.imnTotalMatches);
 			this.dgvLog.AutoResizeColumns();
 		}
 

@@ -144,7 +144,7 @@ namespace Lorrorio.CoreUI.UserControls
             {
                 // The low 16 bits of lParam hold x and the high 16 bits hold y, so 0x00C80064
                 // gives the point (100, 200).
-                return new Point(lParam.ToInt32() & 0xffff, lParam.ToInt32() >> 16);
+                return new Point(unchecked((short)lParam.ToInt64()), unchecked((short)(lParam.ToInt64() >> 16)));
             }
             public static bool IsHitOnGroup(IntPtr handle, Message message, 
                 out Point mousePoint, out int groupIndex)

@@ -41,8 +41,8 @@ namespace Lorrorio.CoreUI.UserControls
                 // except right-button up, which always reaches the grid.
                 if (MousePointer.IsButtonMessage(message.Msg) && !MousePointer.IsRightButtonUp(message.Msg)) {
                     // LParam packs the client coordinates: low 16 bits are X, high 16 bits are Y,
-                    // e.g. 0x00300020 gives X 32, Y 48.
-                    var position = new Point(message.LParam.ToInt32() & 0xFFFF, message.LParam.ToInt32() >> 16);
+                    // e.g. 0x00300020 gives X 32, Y 48, each a signed value.
+                    var position = new Point(unchecked((short)message.LParam.ToInt64()), unchecked((short)(message.LParam.ToInt64() >> 16)));
                     var hitTest = HitTest(position.X, position.Y);
                     if (hitTest.Type == DataGridViewHitTestType.None)
                         return;

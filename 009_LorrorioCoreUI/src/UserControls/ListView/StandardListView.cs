@@ -761,9 +761,10 @@ namespace Lorrorio.CoreUI.UserControls.ListView
 
             private static Point CnvLParamToPoint(System.IntPtr lParam)
             {
-                // The low word is X and the high word is Y, but neither is sign-extended, so
-                // negative coordinates become large positive values.
-                return new Point(lParam.ToInt32() & 0xffff, lParam.ToInt32() >> 16);
+                // The low word is X and the high word is Y, each read as a signed 16-bit value so
+                // negative coordinates stay negative.
+                var value = lParam.ToInt64();
+                return new Point(unchecked((short)(value & 0xffff)), unchecked((short)((value >> 16) & 0xffff)));
             }
 
             public static bool IsHitOnGroup(IntPtr handle, Message message, out Point mousePoint, out int groupIndex)

@@ -493,7 +493,7 @@ namespace Lorrorio.CoreUI.UserControls.Menus
             {
                 // The first branch matches a drive path ending in a file with a lowercase
                 // extension; the second matches any drive path made of the listed characters.
-                return StandardRegex.Get(@"([A-Za-z]{1}\:\\[a-zA-Z\\ \(\)0-9.,]+\\([a-zA-Z.0-9- ~!@#_$%^&\(\)]){1,}[\.][a-z]{1,}|[A-Za-z]{1}\:\\[a-zA-Z\\ \(\)0-9.,-_]+)");
+                return StandardRegex.Get(@"([A-Za-z]{1}\:\\[a-zA-Z\\ \(\)0-9.,]+\\([a-zA-Z.0-9- ~!@#_$%^&\(\)]){1,}[\.][a-z]{1,}|[A-Za-z]{1}\:\\[a-zA-Z\\ \(\)0-9.,\-_@=\[\]^]+)");
             }
         }
 

@@ -10,13 +10,15 @@ namespace Lorrorio.CoreUI.UserControls
     public class StandardBackgroundWorker : BackgroundWorker
     {
         Thread workerThread;
+        readonly object workerThreadLock = new object();
 
         protected override void OnDoWork(DoWorkEventArgs e)
         {
-            workerThread = Thread.CurrentThread;
-
             try
             {
+                lock (workerThreadLock) {
+                    workerThread = Thread.CurrentThread;
+                }
                 base.OnDoWork(e);
             }
             catch (ThreadAbortException)
@@ -26,13 +28,21 @@ namespace Lorrorio.CoreUI.UserControls
                 // cancellation would not be reported.
                 Thread.ResetAbort();
             }
+            finally
+            {
+                lock (workerThreadLock) {
+                    workerThread = null;
+                }
+            }
         }
 
         public void AbortAsync()
         {
-            if (workerThread != null) {
-                workerThread.Abort();
-                workerThread = null;
+            lock (workerThreadLock) {
+                if (workerThread != null) {
+                    workerThread.Abort();
+                    workerThread = null;
+                }
             }
         }
     }

@@ -17,6 +17,11 @@ namespace Lorrorio.CoreUI.UserControls
 	/// </remarks>
 	public class StandardWebBrowser : WebBrowser
 	{
+		public StandardWebBrowser()
+		{
+			ScriptErrorsSuppressed = true;
+		}
+
 		#region Hidden Members
 
 

@@ -131,7 +131,7 @@ namespace Lorrorio.CoreUI.UserControls
                 FlowAnimationObject obj = new FlowAnimationObject(mDirection == ArrowDirection.Right ? 0 : Width, 5);
                 mObjects.Add(obj);
             }
-            mAddInterval--;
+            if (mAddInterval > 0) mAddInterval--;
         }
         #region Windows Form Designer generated code
 

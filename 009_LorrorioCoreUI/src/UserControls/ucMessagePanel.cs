@@ -89,6 +89,7 @@ namespace Lorrorio.CoreUI.UserControls
         {
             try
             {
+                mPromptToSendTechMail = false;
                 string isClickableMessage;
                 string isNotClickableMessage;
                 if (isClickable)
@@ -108,8 +109,7 @@ namespace Lorrorio.CoreUI.UserControls
             }
             catch (Exception e)
             {
-                // This overload leaves mPromptToSendTechMail unchanged, so it keeps whatever an
-                // earlier call set.
+                // This overload clears mPromptToSendTechMail before initializing the controls.
                 return Log.Exception(e, new object[] {"caption", caption, "message", message});
             }
         }
@@ -147,6 +147,12 @@ namespace Lorrorio.CoreUI.UserControls
 
         private void SetMessage(string message)
         {
+            if (InvokeRequired)
+            {
+                BeginInvoke((MethodInvoker) delegate { SetMessage(message); });
+                return;
+            }
+
             SetUiValue(lblMessage, message);
             // When the message is empty, the action link moves into the message cell (column 3,
             // row 2). When both are empty, nothing moves.
@@ -167,19 +173,21 @@ namespace Lorrorio.CoreUI.UserControls
 
         private void SetUiValue(Control control, string value)
         {
-            // Off the UI thread, the text is posted with BeginInvoke and applied later.
+            // Off the UI thread, the text and visibility are posted with BeginInvoke and applied later.
+            // A null or empty value hides the control, so its auto-sized table row collapses.
             if (InvokeRequired)
             {
-                BeginInvoke((MethodInvoker) delegate { control.Text = value; });
+                BeginInvoke((MethodInvoker) delegate
+                {
+                    control.Text = value;
+                    control.Visible = !string.IsNullOrEmpty(value);
+                });
             }
             else
             {
                 control.Text = value;
+                control.Visible = !string.IsNullOrEmpty(value);
             }
-
-
-            // A null or empty value hides the control, so its auto-sized table row collapses.
-            control.Visible = !string.IsNullOrEmpty(value);
         }
 
         #endregion Initialization Methods

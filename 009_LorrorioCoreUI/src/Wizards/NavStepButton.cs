@@ -19,6 +19,7 @@ namespace Lorrorio.CoreUI.Wizards
         Rectangle mMainRect;
         NavStepStyle mStyle;
         PointF[] mPolygonPoints;
+        int mPlacementWidth;
 
         internal NavStepButton(NavStep step, NavStepStyle style)
         {
@@ -50,7 +51,7 @@ namespace Lorrorio.CoreUI.Wizards
             // The rectangle is widened by the diagonal unless this is the last step, so the arrow
             // point hangs into the next button. The first InitLayout runs before a width is set,
             // so PlacementWidth is 0 then.
-            Rectangle placement = new Rectangle(mLocation.X, mLocation.Y, PlacementWidth + (mStep.IsLastLocal ? 0 : diagonal), height);
+            Rectangle placement = new Rectangle(mLocation.X, mLocation.Y, mPlacementWidth + (mStep.IsLastLocal ? 0 : diagonal), height);
             mClientRectangle = placement;
             mMainRect = zzMainRect();
             mPolygonPoints = zzPolygonPoints();
@@ -323,6 +324,7 @@ namespace Lorrorio.CoreUI.Wizards
             }
             set
             {
+                mPlacementWidth = value;
                 mClientRectangle.Width = value;
             }
         }

@@ -289,9 +289,9 @@ namespace Lorrorio.CoreUI.Wizards {
 		//*** FIND ***
 		internal NavStepTreeNode GetNodeAtLocation(int x, int y) {
 			// Hit testing uses only the row's gradient area, so the one-pixel border and a
-			// parent's left strip never match; the node's own row is tested before its children
-			// and the first match wins.
-			if(zzRegionOfGradient().Contains(x, y)) return this;
+			// parent's left strip never match; the node's own row, when drawn, is tested before
+			// its children and the first match wins.
+			if((mShowParentNode || Step.IsLeaf) && zzRegionOfGradient().Contains(x, y)) return this;
 			foreach(var node in mSubNodes) {
 				var hoverNode = node.GetNodeAtLocation(x, y);
 				if(hoverNode != null) return hoverNode;

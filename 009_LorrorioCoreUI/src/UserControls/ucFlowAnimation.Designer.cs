@@ -30,7 +30,10 @@ namespace Lorrorio.CoreUI.UserControls
             // Setup flicker-free graphics
             mGraphicManager = new BufferedGraphicsContext();
             mGraphicManager.MaximumBuffer = new Size(Width + 1, Height + 1);
-            mManagedBackBuffer = mGraphicManager.Allocate(this.CreateGraphics(), this.ClientRectangle);
+            using (Graphics targetGraphics = this.CreateGraphics())
+            {
+                mManagedBackBuffer = mGraphicManager.Allocate(targetGraphics, this.ClientRectangle);
+            }
             mManagedBackBuffer.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
 
             InitializeComponent();
@@ -87,7 +90,10 @@ namespace Lorrorio.CoreUI.UserControls
                 mManagedBackBuffer.Dispose();
 
             mGraphicManager.MaximumBuffer = new Size(Width + 1, Height + 1);
-            mManagedBackBuffer = mGraphicManager.Allocate(this.CreateGraphics(), this.ClientRectangle);
+            using (Graphics targetGraphics = this.CreateGraphics())
+            {
+                mManagedBackBuffer = mGraphicManager.Allocate(targetGraphics, this.ClientRectangle);
+            }
             Refresh();
         }
 

@@ -96,8 +96,8 @@ namespace Lorrorio.CoreUI.Wizards
         void zzDrawPolygon(Graphics graphicsBuffer)
         {
             NavColorGradient colors = zzGetColors();
-            LinearGradientBrush g = new LinearGradientBrush(mClientRectangle, colors.Color1, colors.Color2, 90f);
-            graphicsBuffer.FillPolygon(g, mPolygonPoints);
+            using (LinearGradientBrush g = new LinearGradientBrush(mClientRectangle, colors.Color1, colors.Color2, 90f))
+                graphicsBuffer.FillPolygon(g, mPolygonPoints);
         }
 
         void zzDrawText(Graphics graphicsBuffer)
@@ -109,8 +109,9 @@ namespace Lorrorio.CoreUI.Wizards
                 mMainRect.Top + ((mMainRect.Height / 2) - (textBounds.Height / 2f))-2f);
             // Gray text drawn 1 px down and to the right first acts as a drop shadow under the
             // coloured text.
-            graphicsBuffer.DrawString(mStep.Name, boldFont, new SolidBrush(System.Drawing.Color.Gray), new PointF(textLocation.X+1, textLocation.Y+1));
-            graphicsBuffer.DrawString(mStep.Name, boldFont, new SolidBrush(mStyle.ButtonFontColor), textLocation);
+            graphicsBuffer.DrawString(mStep.Name, boldFont, Brushes.Gray, new PointF(textLocation.X+1, textLocation.Y+1));
+            using (SolidBrush textBrush = new SolidBrush(mStyle.ButtonFontColor))
+                graphicsBuffer.DrawString(mStep.Name, boldFont, textBrush, textLocation);
         }
 
         /// <summary>

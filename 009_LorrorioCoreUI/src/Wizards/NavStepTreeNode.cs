@@ -85,7 +85,7 @@ namespace Lorrorio.CoreUI.Wizards {
 		private void zzDrawBackground(Graphics graphicsBuffer) {
 			if(mEncloseNode) {
 				var shape = zzShapeOfNode();
-				graphicsBuffer.FillPolygon(new SolidBrush(mStyle.TreeNodeColors.Color2), shape);
+				using(var fill = new SolidBrush(mStyle.TreeNodeColors.Color2)) graphicsBuffer.FillPolygon(fill, shape);
 			}
 
 			// Non-enclosed rows get a gradient only while hovered and not selected, so hovering
@@ -93,8 +93,8 @@ namespace Lorrorio.CoreUI.Wizards {
 			if((Hover && !Step.IsSelected) || mEncloseNode) {
 				var nodeColors = zzNodeGradient();
 				var nodeGradientRegion = zzRegionOfGradient();
-				var brush = new LinearGradientBrush(nodeGradientRegion, nodeColors.Color1, nodeColors.Color2, 90);
-				graphicsBuffer.FillRectangle(brush, nodeGradientRegion);
+				using(var brush = new LinearGradientBrush(nodeGradientRegion, nodeColors.Color1, nodeColors.Color2, 90))
+					graphicsBuffer.FillRectangle(brush, nodeGradientRegion);
 			}
 
 			// The outline is drawn last so the gradient fill does not cover it.
@@ -150,7 +150,7 @@ namespace Lorrorio.CoreUI.Wizards {
 			brush.SurroundColors = new Color[] { mStyle.SelectedColors.Color1 };
 
 			graphicsBuffer.FillEllipse(brush, symbolRect);
-			graphicsBuffer.DrawPath(new Pen(mStyle.SelectedColors.Color1, 2.0f), circlePath);
+			using(var pen = new Pen(mStyle.SelectedColors.Color1, 2.0f)) graphicsBuffer.DrawPath(pen, circlePath);
 		}
 
 

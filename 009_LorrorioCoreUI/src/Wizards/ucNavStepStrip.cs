@@ -51,7 +51,10 @@ namespace Lorrorio.CoreUI.Wizards
             // The context keeps a buffer only up to MaximumBuffer; the extra pixel lets the whole
             // client area fit.
             mGraphicManager.MaximumBuffer = new Size(this.Width + 1, this.Height + 1);
-            mManagedBackBuffer = mGraphicManager.Allocate(this.CreateGraphics(),  this.ClientRectangle);
+            using (Graphics targetGraphics = this.CreateGraphics())
+            {
+                mManagedBackBuffer = mGraphicManager.Allocate(targetGraphics, this.ClientRectangle);
+            }
             mManagedBackBuffer.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
             InitializeComponent();
             zzInitToolTip();
@@ -404,6 +407,8 @@ namespace Lorrorio.CoreUI.Wizards
             graphicsBuffer.FillPolygon(gradientBrush, shape);
             Pen p = new Pen(Color.Gray);
             graphicsBuffer.DrawLines(p, shape);
+            p.Dispose();
+            gradientBrush.Dispose();
             Rectangle textBounds = zzInstructionBoxTextRect(button);
             string instructionText = step.Description;
             TextRenderer.DrawText(graphicsBuffer, instructionText, mStyle.InstructionFont, textBounds, Color.Black, TextFormatFlags.EndEllipsis | TextFormatFlags.TextBoxControl | TextFormatFlags.VerticalCenter| TextFormatFlags.WordBreak);
@@ -511,7 +516,10 @@ namespace Lorrorio.CoreUI.Wizards
                 mManagedBackBuffer.Dispose();
             }
             mGraphicManager.MaximumBuffer = new Size(this.Width + 1, this.Height + 1);
-            mManagedBackBuffer = mGraphicManager.Allocate(this.CreateGraphics(), this.ClientRectangle);
+            using (Graphics targetGraphics = this.CreateGraphics())
+            {
+                mManagedBackBuffer = mGraphicManager.Allocate(targetGraphics, this.ClientRectangle);
+            }
             zzLayoutButtons();
             zzPlaceStatusControl();
             this.Refresh();

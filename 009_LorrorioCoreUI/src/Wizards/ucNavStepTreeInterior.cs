@@ -30,7 +30,10 @@ namespace Lorrorio.CoreUI.Wizards
 			mGraphicManager.MaximumBuffer = new Size(this.Width + 1, this.Height + 1);
 			// The back buffer is sized to the client area now, before layout; OnResize throws it
 			// away and allocates a new one whenever the size changes.
-			mManagedBackBuffer = mGraphicManager.Allocate(this.CreateGraphics(), this.ClientRectangle);
+			using (Graphics targetGraphics = this.CreateGraphics())
+			{
+				mManagedBackBuffer = mGraphicManager.Allocate(targetGraphics, this.ClientRectangle);
+			}
 			mManagedBackBuffer.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
 
 			InitializeComponent();
@@ -130,7 +133,10 @@ namespace Lorrorio.CoreUI.Wizards
 				this.mManagedBackBuffer.Dispose();
 
 			mGraphicManager.MaximumBuffer = new Size(this.Width + 1, this.Height + 1);
-			mManagedBackBuffer = mGraphicManager.Allocate(this.CreateGraphics(), this.ClientRectangle);
+			using (Graphics targetGraphics = this.CreateGraphics())
+			{
+				mManagedBackBuffer = mGraphicManager.Allocate(targetGraphics, this.ClientRectangle);
+			}
 			foreach (NavStepTreeNode node in mNodes) node.Size = new Size(this.Width - 2 * mStyle.ControlPadding, node.Size.Height);
 			this.Refresh();
 		}

@@ -242,10 +242,10 @@ namespace Lorrorio.Data.Connection
 		{
 			if (IsNull(paramValue))
 			{
-				// A null or DBNull input becomes an empty string for every parameter type,
+				// A null or DBNull input becomes DBNull for every parameter type,
 				// including boolean, date, number and GUID, and is reported as success without any
 				// type check.
-				value = string.Empty;
+				value = DBNull.Value;
 				return ReturnCode.Success;
 			}
 			return TryCastParam(paramValue, type, out value, ref result);

@@ -265,8 +265,7 @@ namespace Lorrorio.Data.Connection
         {
             columnSchema.Columns.Add("DATA_TYPE", typeof(int));
 
-            // One bad row stops the loop. Rows already visited keep their values, later rows keep
-            // a null DATA_TYPE, and the table is still returned.
+            // One bad row stops the loop. The error is reported and then passed on to the caller.
             try
             {
                 foreach (DataRow row in columnSchema.Rows)
@@ -283,6 +282,7 @@ namespace Lorrorio.Data.Connection
             catch (Exception eXcept)
             {
                 Messaging.DeveloperAlert(eXcept);
+                throw;
             }
 
         }
@@ -299,6 +299,9 @@ namespace Lorrorio.Data.Connection
                 case "double precision" : return FbDbType.Double;                
                 case "blob"             : 
                 case "blob sub_type 1"  : return FbDbType.Binary;
+                case "time with time zone"      : return FbDbType.TimeTZ;
+                case "timestamp with time zone" : return FbDbType.TimeStampTZ;
+                case "decfloat"         : return FbDbType.Dec34;
 
                 default:
                     // Names are matched to FbDbType members ignoring case, so "integer" becomes

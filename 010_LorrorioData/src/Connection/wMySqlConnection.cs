@@ -356,8 +356,8 @@ namespace Lorrorio.Data.Connection
         private DataTable NormalizedColumnSchemaDT(DataTable columnSchema)
         {
             columnSchema.Columns.Add("COLUMN_FLAGS", typeof(int));
-            // A failure stops conversion at that row. Earlier rows stay converted, later rows keep
-            // their provider text, and the table is still returned.
+            // A failure stops conversion at that row. The error is reported and then passed on to
+            // the caller.
             try
             {
                 foreach (DataRow row in columnSchema.Rows)
@@ -369,6 +369,7 @@ namespace Lorrorio.Data.Connection
             catch (Exception e)
             {
                 Messaging.DeveloperAlert(e);
+                throw;
             }
             return columnSchema;
         }
@@ -404,6 +405,9 @@ namespace Lorrorio.Data.Connection
                     break;
                 case ProviderDataType.Varchar:
                     enumValue = MySqlDbType.VarChar;
+                    break;
+                case "point": case "linestring": case "polygon": case "multipoint": case "multilinestring": case "multipolygon": case "geometrycollection":
+                    enumValue = MySqlDbType.Geometry;
                     break;
                 default:
                     // Case-insensitive, so "datetime" gives DateTime and "decimal" gives Decimal.

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.Common;
+using System.Linq;
 using Lorrorio.Core;
 
 namespace Lorrorio.Data.Connection
@@ -293,8 +294,11 @@ namespace Lorrorio.Data.Connection
 		{
 			using ( DbDataAdapter dataAdapter = CreateDataAdapter( sql ) )
 			{
+				// Only rows in a state that was sent are settled; Update accepts changes, so read them first.
+				var sent = changes.Rows.Cast<DataRow>().Aggregate( ( DataRowState )0, ( s, r ) => s | r.RowState );
 				dataAdapter.Update( changes );
-				table.AcceptChanges();
+				foreach ( DataRow row in table.Rows.Cast<DataRow>().Where( r => ( r.RowState & sent ) != 0 ).ToArray() )
+					row.AcceptChanges();
 			}
 			return ReturnCode.Success;
 		}

@@ -181,6 +181,7 @@ namespace Lorrorio.Data.Connection
                 case DataTypeEnum.adBinary:
                 case DataTypeEnum.adIDispatch:
                 case DataTypeEnum.adIUnknown:
+                case DataTypeEnum.adVarBinary:
                 case DataTypeEnum.adLongVarBinary:
                     return true;
                 default:

@@ -220,6 +220,7 @@ namespace Lorrorio.Data.Connection
                 case OleDbType.IDispatch:
                 case OleDbType.IUnknown:
                 case OleDbType.Binary:
+                case OleDbType.VarBinary:
                 case OleDbType.LongVarBinary:
                     return true;
             }
@@ -439,11 +440,10 @@ namespace Lorrorio.Data.Connection
                 {
                     try
                     {
-                        // Update runs on the copy. AcceptChanges then settles every pending change
-                        // in dataSet, including rows whose state was outside dataRowState and so
-                        // were not sent.
+                        // Update runs on the copy. Only rows of tableName in dataSet whose state
+                        // matches dataRowState are then settled; all other pending rows stay pending.
                         da.Update(dsCopyWithOnlyChanges, tableName);
-                        dataSet.AcceptChanges();
+                        AcceptChangesInState(dataSet.Tables[tableName], dataRowState);
                         return ReturnCode.OK;
                     }
                     catch (Exception e)
@@ -484,8 +484,8 @@ namespace Lorrorio.Data.Connection
                     try
                     {
                         da.Update(dtCopyWithOnlyChanges);
-                        // Settles every pending change in table, not only the rows that were sent.
-                        table.AcceptChanges();
+                        // Settles only the pending rows in table whose state matches dataRowState.
+                        AcceptChangesInState(table, dataRowState);
                         return ReturnCode.OK;
                     }
                     catch (Exception e)
@@ -496,6 +496,14 @@ namespace Lorrorio.Data.Connection
                         throw;  // Don't squash the exception
                     }
                 }
+            }
+        }
+
+        private static void AcceptChangesInState(DataTable table, DataRowState dataRowState)
+        {
+            foreach (DataRow row in table.Rows.Cast<DataRow>().Where(r => (r.RowState & dataRowState) != 0).ToArray())
+            {
+                row.AcceptChanges();
             }
         }
 

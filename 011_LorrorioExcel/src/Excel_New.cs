@@ -46,6 +46,10 @@ namespace Lorrorio.Excel
                 {
                   // range is NOT on same worksheet as ActiveCell - do qualify with worksheet name
                   address = CellAddress(range.Column, range.Row, range.Worksheet.Name, true, true);
+                  if (range.Rows.Count > 1 || range.Columns.Count > 1)
+                  {
+                    address += ":" + CellAddress(range.Column + range.Columns.Count - 1, range.Row + range.Rows.Count - 1, "", true, true);
+                  }
                 }
 
                 return ReturnCode.OK;
@@ -904,7 +908,7 @@ namespace Lorrorio.Excel
           {
             // A number counts as a date only when the cell's number format looks like a date. The
             // same serial in "General" stays a number.
-            return IsDateDouble((double)value, param.SourceRange.NumberFormat, out result);
+            return IsDateDouble(Convert.ToDouble(value), param.SourceRange.NumberFormat, out result);
           }
           else if (type == typeof(string))
           {
@@ -968,9 +972,7 @@ namespace Lorrorio.Excel
             return false;
           }
 
-          result = DateTime.ParseExact(value, pattern, CultureInfo.InvariantCulture);
-
-          return true;
+          return DateTime.TryParseExact(value, pattern, CultureInfo.InvariantCulture, DateTimeStyles.None, out result);
         }
         private static string GetDateRegEx(string format)
         {
@@ -1048,10 +1050,8 @@ namespace Lorrorio.Excel
             Excel.Range loTempRange = (Excel.Range) vraUsedRange;
             if (!zzTryLoadCellsViaLet(ref loTempRange, loRange))
             {
-              vraUsedRange = loTempRange.Value2;
-              
-              Excel.Range loTempRange2 = (Excel.Range) vraUsedRange;
-              if (zzTryLoadCellsViaSet(ref loTempRange2, loRange))
+              Excel.Range loTempRange2 = loTempRange;
+              if (!zzTryLoadCellsViaSet(ref loTempRange2, loRange))
               {
                 lnRetVal = ReturnCode.Failed;
               }

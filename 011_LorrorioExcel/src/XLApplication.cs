@@ -216,9 +216,9 @@ namespace Lorrorio.Excel
             {
                 Application.DoEvents(); Application.DoEvents(); Application.DoEvents();
                 // Timeout is measured from the caller's last interaction, not from when the wait
-                // began; unsigned subtraction handles tick-count wraparound, e.g. 5 - 4294967291
-                // gives 10.
-                if (IntervalTracker.UnsignedTickCount - lastInteractionTickCount < timeOutInMilliseconds)
+                // began; masking the difference to 31 bits handles tick-count wraparound, e.g.
+                // 5 - 2147483643 gives 10.
+                if (((IntervalTracker.UnsignedTickCount - lastInteractionTickCount) & int.MaxValue) < timeOutInMilliseconds)
                     return ReturnCode.SUCCESS;
 
                 return ReturnCode.TIMEOUT;

@@ -179,6 +179,11 @@ namespace Lorrorio.Excel
         {
             try
             {
+                // A defined name is looked up in the given workbook, wherever it points.
+                if (NameExists(workbook, address, out Microsoft.Office.Interop.Excel.Name name))
+                    return name.RefersToRange;
+                if (!address.Contains("!"))
+                    return ((Worksheet)workbook.ActiveSheet).Range[address];
                 return workbook.Application.Range[address];
             }
             catch (Exception exc)

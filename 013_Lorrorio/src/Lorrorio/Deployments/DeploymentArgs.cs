@@ -38,9 +38,10 @@ namespace Lorrorio.Deployments
             try
             {
                var args = Environment.GetCommandLineArgs();
-               // Drops the executable path plus two characters, taken to be its surrounding
-               // quotes, from the start; a shorter string yields an empty result.
-               return UpgradeLegacyInstallerArgs().Substring(args[0].Length + 2);
+               // Drops the executable path, plus its surrounding quotes when present, from the
+               // start; a shorter string yields an empty result.
+               var commandLine = UpgradeLegacyInstallerArgs();
+               return commandLine.Substring(args[0].Length + (commandLine.StartsWith("\"", StringComparison.Ordinal) ? 2 : 0));
             }
             catch (ArgumentOutOfRangeException)
             {

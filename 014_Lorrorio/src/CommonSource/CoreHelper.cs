@@ -280,7 +280,11 @@ namespace CommonSource
 			{
 				get
 				{
+#if DEBUG
 					return true;
+#else
+					return false;
+#endif
 				}
 			}
 
@@ -320,8 +324,8 @@ namespace CommonSource
 					return true;
 				}
 
-				// IsDeveloperMode is always true, so the distribution folder is always searched
-				// last.
+				// IsDeveloperMode is true only in debug builds, where the distribution folder is
+				// searched last.
 				return IsDeveloperMode && AssemblyFileFoundIn(DistributionCoreFolder);
 			}
 

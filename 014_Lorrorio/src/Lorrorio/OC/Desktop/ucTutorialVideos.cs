@@ -192,6 +192,7 @@ namespace Lorrorio.OC.Desktop {
                     // An empty title ends the whole list, so a blank line, such as one after a
                     // trailing newline, stops reading and later lines are ignored.
                     if (String.IsNullOrEmpty(lvItems[0])) break;
+                    if (lvItems.Length < 2) continue;
 
                     lvTitle = lvItems[0].Replace("\"", "");
                     lvVideoURL = lvItems[1].Replace("\"", "");

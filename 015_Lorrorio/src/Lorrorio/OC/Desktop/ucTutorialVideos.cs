@@ -232,6 +232,7 @@ namespace Lorrorio.OC.Desktop
         {
           var lvSplit = v.Split(new[] { "=" }, 2, StringSplitOptions.None);
           if (string.IsNullOrEmpty(lvSplit[0])) break;
+          if (lvSplit.Length < 2) continue;
 
           var lvTitle = lvSplit[0].Replace("\"", "");
           var lvUrl = lvSplit[1].Replace("\"", "");

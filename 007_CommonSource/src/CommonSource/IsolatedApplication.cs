@@ -75,9 +75,10 @@ namespace CommonSource
         internal static void CloseDuplicateInstances()
         {
             IntPtr hWnd = GetDuplicateInstanceHandle();
-            // Each pass re-queries the process list because the window just sent a close may still
-            // be there; the loop ends only when no other copy has a main window.
-            while (hWnd != IntPtr.Zero)
+            // Each pass re-queries the process list; the loop ends when no other copy has a main
+            // window, or a window already sent a close is found again.
+            var sentHandles = new System.Collections.Generic.HashSet<IntPtr>();
+            while (hWnd != IntPtr.Zero && sentHandles.Add(hWnd))
             {
                 int SC_CLOSE = 0xF060;
                 int WM_SYSCOMMAND = 0x0112;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
@@ -74,8 +75,10 @@ namespace CommonSource
     internal static void CloseDuplicateInstances()
     {
       var hWnd = GetDuplicateInstanceHandle();
-      // Sends WM_SYSCOMMAND with SC_CLOSE and repeats until no other instance window is found.
-      while (hWnd != (IntPtr)0)
+      // Sends WM_SYSCOMMAND with SC_CLOSE and repeats until no other instance window is found,
+      // or a window that was already asked to close is found again.
+      var sentHandles = new HashSet<IntPtr>();
+      while (hWnd != (IntPtr)0 && sentHandles.Add(hWnd))
       {
         SendMessage(hWnd, 0x112, 0xF060, 0);
         hWnd = GetDuplicateInstanceHandle();

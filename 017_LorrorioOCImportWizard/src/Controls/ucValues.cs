@@ -155,6 +155,7 @@ private void zzInitUI_Grid(cRecordType ovRecordType, string[] svaNamedRanges)
 	loCols.Add(zzColColumn());
 	loCols.Add(zzColValue(svaNamedRanges));
 	loCols.Add(zzColButton());
+	zzResizeGridColumns();
 	zzHideGridSelection();
 } //zzInitUI_Grid
 

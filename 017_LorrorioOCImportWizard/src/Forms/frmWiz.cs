@@ -1289,10 +1289,15 @@ namespace Lorrorio.OC.Import.Wizard.Forms
                 string sCurrCellValue = string.Empty;
                 // If the target cannot be checked and the user confirms, this counts as success
                 // and bmReShowForm is cleared, so the dialog is not shown again after it closes.
-                if (omWiz.CheckEntryGridTarget(smDestinationCell, ref sCurrCellValue) != ReturnCode.Success && Messaging.IsConfirmed("Unable to verify that the destination cell for the entry grid is empty. Are you sure you want to continue?") == true)
+                if (omWiz.CheckEntryGridTarget(smDestinationCell, ref sCurrCellValue) != ReturnCode.Success)
                 {
-                    bmReShowForm = false;
-                    return ReturnCode.Success;
+                    if (Messaging.IsConfirmed("Unable to verify that the destination cell for the entry grid is empty. Are you sure you want to continue?") == true)
+                    {
+                        bmReShowForm = false;
+                        return ReturnCode.Success;
+                    }
+
+                    return ReturnCode.Cancel;
                 }
 
                 if (string.IsNullOrEmpty(sCurrCellValue))

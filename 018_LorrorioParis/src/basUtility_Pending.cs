@@ -47,7 +47,7 @@ namespace Lorrorio.Paris
                     }
                     else
                     {
-                        if (start == iviFirstString)
+                        if (start >= iviFirstString && start < iviFirstString + ivStringCount)
                         {
                             ret.Append(elem);
                         }

@@ -50,9 +50,9 @@ namespace Lorrorio.Paris
                     }
                     else
                     {
-                        // A delimiter inside enclosers is part of the term, but it is only copied
-                        // for the first requested term.
-                        if (start == ordinalPosition)
+                        // A delimiter inside enclosers is part of the term and is copied for every
+                        // requested term.
+                        if (start >= ordinalPosition && start < ordinalPosition + count)
                         {
                             ret.Append(elem);
                         }

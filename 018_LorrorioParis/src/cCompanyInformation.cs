@@ -105,7 +105,7 @@ namespace Lorrorio.Paris
 				State			= file.ByteArrayToAscii(fileContent, 134, 4);
 				ZipCode			= file.ByteArrayToAscii(fileContent, 139, 10);
 				Telephone		= file.ByteArrayToAscii(fileContent, 150, 15);
-				AccountingMethod= (epAccountingMethod)file.ReadInteger(fileContent, file.Handle);
+				AccountingMethod= (epAccountingMethod)file.ReadInteger(fileContent, 166);
 				BatchesUsed		= file.ReadInteger(fileContent, 168).ToBool();
 				return 0;
 			}

@@ -87,7 +87,7 @@ namespace Lorrorio.Paris
 
 			try
 			{
-				dbName = iDirectory.Trim(connection.ExtractDBNameFromConnection());
+				dbName = connection == null ? mPath : iDirectory.Trim(connection.ExtractDBNameFromConnection());
 				// Prevent wierd stuff...
 				if(Str.IsNotEqual(Files.GetShortPath(dbName), Files.GetShortPath(mPath)))
 				{

@@ -63,7 +63,9 @@ namespace Lorrorio.Paris
                 // Search Drives holds drive letters. When it is not set, the fallback is the first
                 // character of the system directory path, so the drive holding that directory
                 // counts as active by default.
-                slActiveDrives = Reg.GetValue(RegistryHive.CurrentUser, @"Software\Timberline\General", "Search Drives", slSystemDirectory[0]);
+                slActiveDrives = String.IsNullOrEmpty(slSystemDirectory)
+                    ? (Reg.GetValue(RegistryHive.CurrentUser, @"Software\Timberline\General", "Search Drives") ?? String.Empty)
+                    : Reg.GetValue(RegistryHive.CurrentUser, @"Software\Timberline\General", "Search Drives", slSystemDirectory[0]);
 
                 // Iterate drives
                 for (driveIndex = 3 /* start at "C" */; driveIndex <= 26; driveIndex++)

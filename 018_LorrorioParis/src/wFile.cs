@@ -82,7 +82,7 @@ namespace Lorrorio.Paris
             // Zero also means "not measured yet", so an empty file is measured again on every
             // call. Convert.ToInt32 throws OverflowException for files larger than int.MaxValue
             // bytes.
-            if (this.fileLength == 0)
+            if (this.fileLength == 0 && File.Exists(this.filePath))
                 this.fileLength = Convert.ToInt32(FileSystem.FileLen(this.filePath));
             return this.fileLength;
         }
@@ -95,10 +95,11 @@ namespace Lorrorio.Paris
                 // FreeFile returns the next unused file number, which is never below 1. CloseFile
                 // relies on that in its handle > 0 test.
                 this.handle = FileSystem.FreeFile();
-                // The file length is passed as the record length. Reading FileLength here also
-                // fills the cached fileLength that ReadAllBytes loops over. Output takes write access,
-                // not the default Read.
-                FileSystem.FileOpen(this.handle, this.filePath, mode, mode == OpenMode.Output ? OpenAccess.Write : access, OpenShare.Shared, this.FileLength);
+                // The file length is passed as the record length, or the default -1 for an empty or
+                // new file, as FileOpen refuses 0. Reading FileLength here also fills the cached
+                // fileLength that ReadAllBytes loops over. Output takes write access, not the default
+                // Read.
+                FileSystem.FileOpen(this.handle, this.filePath, mode, mode == OpenMode.Output ? OpenAccess.Write : access, OpenShare.Shared, this.FileLength > 0 ? this.fileLength : -1);
             }
             catch (Exception ex)
             {
@@ -133,10 +134,11 @@ namespace Lorrorio.Paris
 
             try
             {
-                if (this.handle < 0 || this.FileLength == 0)
+                if (this.FileLength == 0)
                     return string.Empty;
                 else
                 {
+                    this.CloseFile();
                     this.OpenFile(OpenMode.Binary, OpenAccess.Read, OpenShare.Shared);
                     bytes = this.ReadAllBytes();
                     return ByteArrayToAscii(bytes);

@@ -20,7 +20,7 @@ namespace Lorrorio.Legacy.Upgrader
             try
             {
                 DeploymentArgs.Initialize();
-                return UninstallThenInstall(appFamily, upgraderTitle, String.Join(" ", args));
+                return UninstallThenInstall(appFamily, upgraderTitle, String.Join(" ", Array.ConvertAll<string, string>(args, QuoteArgument)));
 
             }
             catch (Exception ex)
@@ -31,6 +31,23 @@ namespace Lorrorio.Legacy.Upgrader
             {
                 Log.Flush();
             }
+        }
+
+        private static string QuoteArgument(string arg)
+        {
+            if (arg.Length > 0 && arg.IndexOfAny(new[] { ' ', '\t', '"' }) < 0)
+                return arg;
+            var sb = new System.Text.StringBuilder("\"");
+            int backslashes = 0;
+            foreach (char c in arg)
+            {
+                if (c == '\\') { backslashes++; continue; }
+                sb.Append('\\', c == '"' ? backslashes * 2 + 1 : backslashes);
+                backslashes = 0;
+                sb.Append(c);
+            }
+            sb.Append('\\', backslashes * 2).Append('"');
+            return sb.ToString();
         }
 
         public static int Uninstall(string family, string title, string args)

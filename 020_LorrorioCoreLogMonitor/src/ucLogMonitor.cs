@@ -283,6 +283,7 @@ namespace Lorrorio.Core.LogMonitor
 				// Detaching from the old monitor first keeps its LogsAdded entries out of the grid
 				// once a different file is shown.
 				DetachHandler();
+				if (mLogMonitor != null) mLogMonitor.Dispose();
 				
 				mLastSelectedFile = path;
 				txtOpenLogFile.Text = path;  //If this fails, we need no error notification.
@@ -835,6 +836,7 @@ namespace Lorrorio.Core.LogMonitor
 
 			private void dgvLog_KeyDown(object sender, KeyEventArgs e)
 			{
+				if (dgvLog.CurrentCell == null) return;
 				switch (e.KeyCode)
 				{
 					case Keys.Left:

@@ -50,6 +50,8 @@ namespace Lorrorio.OC.Import.Wizard.Lorrorio.Common.Source.Classes
                 resourceName = smsContainerNamespace + "." + (new AssemblyName(assemblyName).Name + ".dll");
                 using (Stream assemblyStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName))
                 {
+                    if (assemblyStream == null)
+                        return null;
                     // Buffer length equals the stream length; a single Read is assumed to fill it.
                     byte[] assemblyData = new byte[checked((int)(assemblyStream.Length - 1L) + 1)];
                     assemblyStream.Read(assemblyData, 0, assemblyData.Length);

@@ -1136,10 +1136,10 @@ namespace Lorrorio.OC.Import.Wizard
 
 			}
 
-			// If they've already reached the values step and now pick a different layout, confirm the change first.
-			if (omSelectedLayout != null && !ReferenceEquals(omSelectedLayout, o) && emMaxStep >= uiNav.efmdStep.eValues)
+			// If they've already reached the columns step and now pick a different layout, the later steps are rebuilt; past the values step, confirm the change first.
+			if (omSelectedLayout != null && !ReferenceEquals(omSelectedLayout, o) && emMaxStep >= uiNav.efmdStep.eColumns)
 			{
-				if (Messaging.AuditMessage("If you select a different layout, then any values you assigned to columns that do not apply to the new layout will be discarded.\r\n\r\nYou you sure you want to change your selection?", MessageBoxIcon.Question) == DialogResult.No)
+				if (emMaxStep >= uiNav.efmdStep.eValues && Messaging.AuditMessage("If you select a different layout, then any values you assigned to columns that do not apply to the new layout will be discarded.\r\n\r\nYou you sure you want to change your selection?", MessageBoxIcon.Question) == DialogResult.No)
 				{
 					return (ReturnCode.No | ~ReturnCode.Ok);
 
@@ -1242,6 +1242,8 @@ namespace Lorrorio.OC.Import.Wizard
 						bmReShowForm = false;
 						return ReturnCode.Ok;
 					}
+
+					return ReturnCode.No;
 				}
 
 				if (String.IsNullOrEmpty(sType))

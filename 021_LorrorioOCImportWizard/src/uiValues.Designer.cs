@@ -204,7 +204,7 @@ namespace Lorrorio.OC.Import.Wizard
 
 		protected override bool ProcessDialogKey(Keys keyData)
 		{
-            if (keyData == Keys.Return && CurrentCell.RowIndex < RowCount - 1) {
+            if (keyData == Keys.Return && (CurrentCell == null || CurrentCell.RowIndex < RowCount - 1)) {
 				return base.ProcessDialogKey(keyData);
 			} else if (keyData == Keys.Return) {
 				EnterPressed?.Invoke();

@@ -297,7 +297,7 @@ namespace Lorrorio.OC.Import.Wizard
 			DataGridViewRow row;
 			DataGridViewComboBoxCell cboCell;
 			string address;
-			if (e.ColumnIndex == dgvValues.Columns[smcColButton].Index) {
+			if (e.RowIndex >= 0 && e.ColumnIndex == dgvValues.Columns[smcColButton].Index) {
 				row = dgvValues.Rows[e.RowIndex];
 				cboCell = (DataGridViewComboBoxCell)row.Cells[smcColValue];
 				address = cboCell.Value.ToString();

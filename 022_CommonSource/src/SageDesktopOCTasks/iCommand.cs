@@ -5,6 +5,7 @@ using Lorrorio.Core;
 using Lorrorio.CoreUI;
 using System.IO;
 using System.Reflection;
+using System.Security;
 using System.Windows.Forms;
 using Lorrorio.Paris;
 using Microsoft.VisualBasic;
@@ -191,7 +192,7 @@ namespace SageDesktopOCTasks
                     // The launcher entry is written only when its executable sits in the
                     // application folder.
                     if (File.Exists(launchPad)) {
-                        AddLine(spcTaskItemOCLPCaption, wtFile, "    <Shortcut ID=" + Utility.Str.Quote(spcTaskItemOCLPID) + " Name=" + Utility.Str.Quote(spcTaskItemOCLPCaption) + " File=\""+ launchPad + "\" />");
+                        AddLine(spcTaskItemOCLPCaption, wtFile, "    <Shortcut ID=" + Utility.Str.Quote(spcTaskItemOCLPID) + " Name=" + Utility.Str.Quote(spcTaskItemOCLPCaption) + " File=\"" + SecurityElement.Escape(launchPad) + "\" />");
                     }
                     else {
                         Log.Warning("LaunchPad file not found, so the shortcut will be omitted.", "launchPad", launchPad);
@@ -201,7 +202,7 @@ namespace SageDesktopOCTasks
                         // The ID is the prefix followed by the template's full path, so each
                         // template gets a distinct ID, and its name is the file name without its
                         // extension.
-                        AddLine(template, wtFile, "    <Shortcut ID=\"" + spcTaskItemXLTIDPrefix + template + "\" Name=\"" + Path.GetFileNameWithoutExtension(template) + "\" File=\"" + Utility.Files.QualifyPath(template, reportsFolder) + "\" />");
+                        AddLine(template, wtFile, "    <Shortcut ID=\"" + SecurityElement.Escape(spcTaskItemXLTIDPrefix + template) + "\" Name=\"" + SecurityElement.Escape(Path.GetFileNameWithoutExtension(template)) + "\" File=\"" + SecurityElement.Escape(Utility.Files.QualifyPath(template, reportsFolder)) + "\" />");
                     }
 
                     wtFile.PrintLine("  </All>");

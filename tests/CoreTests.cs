@@ -72,6 +72,9 @@ namespace Lorrorio.Tests
                 // Class and line come from the symbol files (mono reads them when run with --debug).
                 Assert.Equal(new[] { "CoreTests", "CoreTests" }, lines.Select(l => l[7]));
                 Assert.All(lines, l => Assert.NotEqual("0", l[9]));
+                // An array of numbers among the values is written out with them.
+                Log.Information("Ids", "marker", marker, "ids", new[] { 4, 2 });
+                Assert.Equal("Ids", LogLines(marker, 3).Last()[10]);
             }
             finally
             {
@@ -116,10 +119,17 @@ namespace Lorrorio.Tests
             var secret = Encrypt.RijndaelBase64("Timesheet 42", "right");
             Assert.NotEqual("Timesheet 42", secret);
             Assert.Equal("Timesheet 42", Decrypt.RijndaelBase64(secret, "right"));
+            Assert.Equal("Café № 42", Decrypt.RijndaelBase64(Encrypt.RijndaelBase64("Café № 42", "right"), "right"));
             // A wrong key almost always breaks the padding; when it happens not to, the text is garbage.
             string wrong = null;
             try { wrong = Decrypt.RijndaelBase64(secret, "wrong"); } catch (CryptographicException) { }
             Assert.NotEqual("Timesheet 42", wrong);
+        }
+
+        [Fact]
+        public void Cast_ReadsAPackedDigitDateDayFirst()
+        {
+            Assert.Equal(new DateTime(2022, 3, 14), Core.Utility.Cast.ToDbDate("140322"));
         }
 
         [Fact]

@@ -93,13 +93,18 @@ namespace Lorrorio.Tests
             var rows = db.GetDT("SELECT id, name FROM " + table + " ORDER BY id").Rows;
             Assert.Equal(new[] { "1 O'Neil", "2 Second", "3 Third" }, rows.Cast<DataRow>().Select(r => r[0] + " " + r[1]).ToArray());
 
+            // A null value is stored as NULL, not as empty text.
+            insert.SetParameterValue(0, 4, ref error);
+            insert.SetParameterValue(1, null, ref error);
+            insert.GetDT();
+
             var select = new DataCommand(db);
             select.CommandText = "SELECT name FROM " + table + " ORDER BY id";
             var reader = select.ExecuteReader();
             var names = new System.Collections.Generic.List<object>();
             while (reader.Read())
                 names.Add(reader[Name("name")]);
-            Assert.Equal(new object[] { "O'Neil", "Second", "Third" }, names);
+            Assert.Equal(new object[] { "O'Neil", "Second", "Third", DBNull.Value }, names);
             db.Close();
         }
 

@@ -462,7 +462,8 @@ namespace Lorrorio.Tests
         [Fact]
         public void TutorialsTab_ListsTheSitesTutorials_AndPlaysOnlyWebLinks()
         {
-            var movies = "\"Getting started\"=\"http://videos.example/watch.php?v=start&t=0\"\r\n"
+            // A blank line between entries is passed over.
+            var movies = "\"Getting started\"=\"http://videos.example/watch.php?v=start&t=0\"\r\n\r\n"
                 + "\"Refreshing\"=\"https://videos.example/watch.php?v=refresh\"\r\n"
                 + "\"Old copy\"=\"file:///C:/videos/old.wmv\"\r\n";
             var title = "Tutorials " + Guid.NewGuid().ToString("N");

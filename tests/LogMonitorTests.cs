@@ -213,6 +213,8 @@ namespace Lorrorio.Tests
             {
                 form.Click("btnClearGrid");
                 Assert.Empty(form.Messages);
+                // An arrow key in the emptied grid does nothing.
+                typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form.Grid, new object[] { new KeyEventArgs(Keys.Left) });
                 Append(path, "third");
                 form.WaitForRows(1);
                 Assert.Equal(new[] { "third" }, form.Messages);

@@ -43,7 +43,7 @@ namespace Lorrorio.Tests
             File.WriteAllText(Path.Combine(machine, "values.xml"), "<values><value name=\"System Folder\" type=\"string\">" + Path.Combine(mWork, "system") + "</value></values>");
             mStarter = Path.Combine(mWork, "system", "OC2", "Reports", "Starter");
             Directory.CreateDirectory(Path.Combine(mStarter, "Payroll"));
-            foreach (var file in new[] { "Budget.xlt", "Payroll/Job Cost.xltx", "Readme.txt" }) File.WriteAllText(Path.Combine(mStarter, file), "");
+            foreach (var file in new[] { "Budget.xlt", "P&L.xlt", "Payroll/Job Cost.xltx", "Readme.txt" }) File.WriteAllText(Path.Combine(mStarter, file), "");
         }
 
         public void Dispose()
@@ -114,10 +114,10 @@ namespace Lorrorio.Tests
 
             Assert.Equal(new[] { "RegisterTasks\t" + Group + "\t" + TaskFile + "\tXXXXXXXX-XXXX-XXXX-XXXX-XXXXXXXXXXXX" }, Record());
             var items = Registered();
-            Assert.Equal(4, items.Length);
+            Assert.Equal(5, items.Length);
             Assert.Matches("^About Office Connector=http.*/products/officeconnector/welcome.php$", items[0]);
             Assert.Equal("Launch Pad=" + Path.Combine(Bin, "Lorrorio.OfficeConnector.Desktop.exe"), items[1]);
-            Assert.Equal(new[] { "Budget=" + Path.Combine(mStarter, "Budget.xlt"), "Job Cost=" + Path.Combine(mStarter, "Payroll", "Job Cost.xltx") }, items.Skip(2).OrderBy(i => i));
+            Assert.Equal(new[] { "Budget=" + Path.Combine(mStarter, "Budget.xlt"), "Job Cost=" + Path.Combine(mStarter, "Payroll", "Job Cost.xltx"), "P&L=" + Path.Combine(mStarter, "P&L.xlt") }, items.Skip(2).OrderBy(i => i));
             Assert.Equal(File.ReadAllText(TaskFile), File.ReadAllText(Path.Combine(mWork, "desktop", Group + ".xml")));
         }
 
@@ -129,7 +129,7 @@ namespace Lorrorio.Tests
             Finish(Start(Path.Combine(app, "SageDesktopOCTasks.exe"), "-s"));
 
             Assert.StartsWith("RegisterTasks\t" + Group + "\t", Record().Single());
-            Assert.Equal(new[] { "About Office Connector", "Budget", "Job Cost" }, Registered().Select(i => i.Split('=')[0]).OrderBy(n => n));
+            Assert.Equal(new[] { "About Office Connector", "Budget", "Job Cost", "P&L" }, Registered().Select(i => i.Split('=')[0]).OrderBy(n => n));
         }
 
         [Fact]

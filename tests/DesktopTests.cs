@@ -223,7 +223,7 @@ namespace Lorrorio.Tests
         }
         #endregion
 
-        #region Main window and folder tabs (issue 5)
+        #region Main window and folder tabs
         [Fact]
         public void Desktop_BuildsItsTabsInOrder()
         {
@@ -428,7 +428,7 @@ namespace Lorrorio.Tests
         }
         #endregion
 
-        #region Welcome page, tutorials and support commands (issue 6)
+        #region Welcome page, tutorials and support commands
         [Fact]
         public void WelcomeTab_ShowsTheWelcomePageAgainOnceForANewPageVersion()
         {

@@ -50,21 +50,21 @@ namespace Lorrorio.Core {
 
             // Holds the step being attempted, so a failure trace shows which WMI query or property
             // failed.
-            string monkeyWrench = null;
+            string wmiStep = null;
             try {
 
                 ManagementObject o = new ManagementObject();
                 {
-                    monkeyWrench = "Win32_LogicalDisk='{0}'";
+                    wmiStep = "Win32_LogicalDisk='{0}'";
                     string drive = path.Substring(0, Math.Min(2, path.Length));
-                    o.Path = new ManagementPath(string.Format(monkeyWrench, drive));
-                    monkeyWrench = "DriveType";
+                    o.Path = new ManagementPath(string.Format(wmiStep, drive));
+                    wmiStep = "DriveType";
                     // Only network drives are rewritten; for a local drive the path is left alone
                     // and the result is false.
-                    if (Convert.ToInt32((o[monkeyWrench])) == Convert.ToInt32(DriveType.Network))
+                    if (Convert.ToInt32((o[wmiStep])) == Convert.ToInt32(DriveType.Network))
                     {
-                        monkeyWrench = "ProviderName";
-                        path = Convert.ToString(o[monkeyWrench]) + path.Substring(drive.Length);
+                        wmiStep = "ProviderName";
+                        path = Convert.ToString(o[wmiStep]) + path.Substring(drive.Length);
                     }
                 }
 
@@ -72,7 +72,7 @@ namespace Lorrorio.Core {
                 return IsUNCPathFormat(path);
             }
             catch (ManagementException) {
-                Log.Trace("ManagementObject failed, reverting to Windows API for UNC conversion", "monkeyWrench", monkeyWrench, "path", path);
+                Log.Trace("ManagementObject failed, reverting to Windows API for UNC conversion", "wmiStep", wmiStep, "path", path);
                 // After one WMI failure the flag stays set for the whole process, and WMI is never
                 // tried again.
                 SkipManagementObject = true;

@@ -33,26 +33,26 @@ namespace Lorrorio.OC.Import.Wizard.Controls
         {
             add
             {
-                SelectCellEventHandler SelectCellLorrorio = SelectCellEvent;
-                SelectCellEventHandler SelectCellEvent2;
+                SelectCellEventHandler SelectCellEvent_delegate = SelectCellEvent;
+                SelectCellEventHandler SelectCellEvent_delegate_last_instance;
                 do
                 {
-                    SelectCellEvent2 = SelectCellLorrorio;
-                    SelectCellLorrorio = System.Threading.Interlocked.CompareExchange(ref SelectCellEvent, (SelectCellEventHandler)global::System.Delegate.Combine(SelectCellEvent2, value), SelectCellEvent2);
+                    SelectCellEvent_delegate_last_instance = SelectCellEvent_delegate;
+                    SelectCellEvent_delegate = System.Threading.Interlocked.CompareExchange(ref SelectCellEvent, (SelectCellEventHandler)global::System.Delegate.Combine(SelectCellEvent_delegate_last_instance, value), SelectCellEvent_delegate_last_instance);
                 }
-                while (SelectCellLorrorio != SelectCellEvent2);
+                while (SelectCellEvent_delegate != SelectCellEvent_delegate_last_instance);
             }
 
             remove
             {
-                SelectCellEventHandler SelectCellLorrorio = SelectCellEvent;
-                SelectCellEventHandler SelectCellEvent2;
+                SelectCellEventHandler SelectCellEvent_delegate = SelectCellEvent;
+                SelectCellEventHandler SelectCellEvent_delegate_last_instance;
                 do
                 {
-                    SelectCellEvent2 = SelectCellLorrorio;
-                    SelectCellLorrorio = System.Threading.Interlocked.CompareExchange(ref SelectCellEvent, (SelectCellEventHandler)global::System.Delegate.Remove(SelectCellEvent2, value), SelectCellEvent2);
+                    SelectCellEvent_delegate_last_instance = SelectCellEvent_delegate;
+                    SelectCellEvent_delegate = System.Threading.Interlocked.CompareExchange(ref SelectCellEvent, (SelectCellEventHandler)global::System.Delegate.Remove(SelectCellEvent_delegate_last_instance, value), SelectCellEvent_delegate_last_instance);
                 }
-                while (SelectCellLorrorio != SelectCellEvent2);
+                while (SelectCellEvent_delegate != SelectCellEvent_delegate_last_instance);
             }
         }
 
@@ -62,26 +62,26 @@ namespace Lorrorio.OC.Import.Wizard.Controls
         {
             add
             {
-                ChangeEventHandler ChangeLorrorio = ChangeEvent;
-                ChangeEventHandler ChangeEvent2;
+                ChangeEventHandler ChangeEvent_delegate = ChangeEvent;
+                ChangeEventHandler ChangeEvent_delegate_last_instance;
                 do
                 {
-                    ChangeEvent2 = ChangeLorrorio;
-                    ChangeLorrorio = System.Threading.Interlocked.CompareExchange(ref ChangeEvent, (ChangeEventHandler)global::System.Delegate.Combine(ChangeEvent2, value), ChangeEvent2);
+                    ChangeEvent_delegate_last_instance = ChangeEvent_delegate;
+                    ChangeEvent_delegate = System.Threading.Interlocked.CompareExchange(ref ChangeEvent, (ChangeEventHandler)global::System.Delegate.Combine(ChangeEvent_delegate_last_instance, value), ChangeEvent_delegate_last_instance);
                 }
-                while (ChangeLorrorio != ChangeEvent2);
+                while (ChangeEvent_delegate != ChangeEvent_delegate_last_instance);
             }
 
             remove
             {
-                ChangeEventHandler ChangeLorrorio = ChangeEvent;
-                ChangeEventHandler ChangeEvent2;
+                ChangeEventHandler ChangeEvent_delegate = ChangeEvent;
+                ChangeEventHandler ChangeEvent_delegate_last_instance;
                 do
                 {
-                    ChangeEvent2 = ChangeLorrorio;
-                    ChangeLorrorio = System.Threading.Interlocked.CompareExchange(ref ChangeEvent, (ChangeEventHandler)global::System.Delegate.Remove(ChangeEvent2, value), ChangeEvent2);
+                    ChangeEvent_delegate_last_instance = ChangeEvent_delegate;
+                    ChangeEvent_delegate = System.Threading.Interlocked.CompareExchange(ref ChangeEvent, (ChangeEventHandler)global::System.Delegate.Remove(ChangeEvent_delegate_last_instance, value), ChangeEvent_delegate_last_instance);
                 }
-                while (ChangeLorrorio != ChangeEvent2);
+                while (ChangeEvent_delegate != ChangeEvent_delegate_last_instance);
             }
         }
 

@@ -33,26 +33,26 @@ internal partial class ucRecordType : System.Windows.Forms.UserControl
     {
         add
         {
-            DoubleClickEventHandler DoubleClickLorrorio = DoubleClickEvent;
-            DoubleClickEventHandler DoubleClickEvent2;
+            DoubleClickEventHandler DoubleClickEvent_delegate = DoubleClickEvent;
+            DoubleClickEventHandler DoubleClickEvent_delegate_last_instance;
             do
             {
-                DoubleClickEvent2 = DoubleClickLorrorio;
-                DoubleClickLorrorio = System.Threading.Interlocked.CompareExchange(ref DoubleClickEvent, (DoubleClickEventHandler)global::System.Delegate.Combine(DoubleClickEvent2, value), DoubleClickEvent2);
+                DoubleClickEvent_delegate_last_instance = DoubleClickEvent_delegate;
+                DoubleClickEvent_delegate = System.Threading.Interlocked.CompareExchange(ref DoubleClickEvent, (DoubleClickEventHandler)global::System.Delegate.Combine(DoubleClickEvent_delegate_last_instance, value), DoubleClickEvent_delegate_last_instance);
             }
-            while (DoubleClickLorrorio != DoubleClickEvent2);
+            while (DoubleClickEvent_delegate != DoubleClickEvent_delegate_last_instance);
         }
 
         remove
         {
-            DoubleClickEventHandler DoubleClickLorrorio = DoubleClickEvent;
-            DoubleClickEventHandler DoubleClickEvent2;
+            DoubleClickEventHandler DoubleClickEvent_delegate = DoubleClickEvent;
+            DoubleClickEventHandler DoubleClickEvent_delegate_last_instance;
             do
             {
-                DoubleClickEvent2 = DoubleClickLorrorio;
-                DoubleClickLorrorio = System.Threading.Interlocked.CompareExchange(ref DoubleClickEvent, (DoubleClickEventHandler)global::System.Delegate.Remove(DoubleClickEvent2, value), DoubleClickEvent2);
+                DoubleClickEvent_delegate_last_instance = DoubleClickEvent_delegate;
+                DoubleClickEvent_delegate = System.Threading.Interlocked.CompareExchange(ref DoubleClickEvent, (DoubleClickEventHandler)global::System.Delegate.Remove(DoubleClickEvent_delegate_last_instance, value), DoubleClickEvent_delegate_last_instance);
             }
-            while (DoubleClickLorrorio != DoubleClickEvent2);
+            while (DoubleClickEvent_delegate != DoubleClickEvent_delegate_last_instance);
         }
     }
 
@@ -62,26 +62,26 @@ internal partial class ucRecordType : System.Windows.Forms.UserControl
     {
         add
         {
-            SelectionChangedEventHandler SelectionChangedLorrorio = SelectionChangedEvent;
-            SelectionChangedEventHandler SelectionChangedEvent2;
+            SelectionChangedEventHandler SelectionChangedEvent_delegate = SelectionChangedEvent;
+            SelectionChangedEventHandler SelectionChangedEvent_delegate_last_instance;
             do
             {
-                SelectionChangedEvent2 = SelectionChangedLorrorio;
-                SelectionChangedLorrorio = System.Threading.Interlocked.CompareExchange(ref SelectionChangedEvent, (SelectionChangedEventHandler)global::System.Delegate.Combine(SelectionChangedEvent2, value), SelectionChangedEvent2);
+                SelectionChangedEvent_delegate_last_instance = SelectionChangedEvent_delegate;
+                SelectionChangedEvent_delegate = System.Threading.Interlocked.CompareExchange(ref SelectionChangedEvent, (SelectionChangedEventHandler)global::System.Delegate.Combine(SelectionChangedEvent_delegate_last_instance, value), SelectionChangedEvent_delegate_last_instance);
             }
-            while (SelectionChangedLorrorio != SelectionChangedEvent2);
+            while (SelectionChangedEvent_delegate != SelectionChangedEvent_delegate_last_instance);
         }
 
         remove
         {
-            SelectionChangedEventHandler SelectionChangedLorrorio = SelectionChangedEvent;
-            SelectionChangedEventHandler SelectionChangedEvent2;
+            SelectionChangedEventHandler SelectionChangedEvent_delegate = SelectionChangedEvent;
+            SelectionChangedEventHandler SelectionChangedEvent_delegate_last_instance;
             do
             {
-                SelectionChangedEvent2 = SelectionChangedLorrorio;
-                SelectionChangedLorrorio = System.Threading.Interlocked.CompareExchange(ref SelectionChangedEvent, (SelectionChangedEventHandler)global::System.Delegate.Remove(SelectionChangedEvent2, value), SelectionChangedEvent2);
+                SelectionChangedEvent_delegate_last_instance = SelectionChangedEvent_delegate;
+                SelectionChangedEvent_delegate = System.Threading.Interlocked.CompareExchange(ref SelectionChangedEvent, (SelectionChangedEventHandler)global::System.Delegate.Remove(SelectionChangedEvent_delegate_last_instance, value), SelectionChangedEvent_delegate_last_instance);
             }
-            while (SelectionChangedLorrorio != SelectionChangedEvent2);
+            while (SelectionChangedEvent_delegate != SelectionChangedEvent_delegate_last_instance);
         }
     }
 

@@ -49,10 +49,10 @@ namespace Lorrorio.CoreUI
 
         public static ReturnCode EditTextWithCheckBox(ref string text, ref bool isChecked, string checkBoxText, string title, string helpContext = "", IValidator validator = null, IWin32Window owner = null)
         {
-            return ShowChextboxWindow(ref text, ref isChecked, checkBoxText, title, helpContext, validator, false, owner);
+            return ShowCheckedTextWindow(ref text, ref isChecked, checkBoxText, title, helpContext, validator, false, owner);
         }
 
-        private static ReturnCode ShowChextboxWindow(ref string text, ref bool isChecked, string checkBoxText, string title, string helpContext, IValidator validator, bool readOnly, IWin32Window owner)
+        private static ReturnCode ShowCheckedTextWindow(ref string text, ref bool isChecked, string checkBoxText, string title, string helpContext, IValidator validator, bool readOnly, IWin32Window owner)
         {
             try
             {

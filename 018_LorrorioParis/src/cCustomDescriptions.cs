@@ -359,7 +359,7 @@ namespace Lorrorio.Paris
 
         private ReturnCode InitializeCustomDescSection(cCustomDescription customDesc, cApplication.Alignment evAlign, bool capitals, string description, int size, int number, int ivsection, string svSeparator)
         {
-            string skey = string.Empty;
+            string slSectionKey = string.Empty;
             try
             {
                 // A section of size 0 is not added.
@@ -382,15 +382,15 @@ namespace Lorrorio.Paris
 
                 var ovSection = new cCustomDescSection();
                 ovSection.Initialize(customDesc, ivsection, size, description, svDescSection, svSeparator);
-                skey = "%" + customDesc.Number + "." + ivsection;
+                slSectionKey = "%" + customDesc.Number + "." + ivsection;
 
-                Lorrorio.Core.Log.Trace("description", description, "slSectionKey", skey);
-                customDesc.Sections.Add(skey, ovSection);
+                Lorrorio.Core.Log.Trace("description", description, "slSectionKey", slSectionKey);
+                customDesc.Sections.Add(slSectionKey, ovSection);
                 return ReturnCode.Successful;
             }
             catch (Exception ex)
             {
-                return Lorrorio.Core.Log.Exception(ex, "evAlign", evAlign, "capitals", capitals, "description", description, "size", size, "number", number, "ivsection", ivsection, "svSeparator", svSeparator, "slSectionKey", skey);
+                return Lorrorio.Core.Log.Exception(ex, "evAlign", evAlign, "capitals", capitals, "description", description, "size", size, "number", number, "ivsection", ivsection, "svSeparator", svSeparator, "slSectionKey", slSectionKey);
             }
         }
 

@@ -171,25 +171,25 @@ namespace Lorrorio.OC.Import.Wizard.Controls
 			// replaced label stops driving the panel. All six labels share these three handlers
 			// and are told apart by sender.
 			[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] set {
-				EventHandler _manon1;
-				EventHandler _manoff1;
-				EventHandler _clickoff1;
+				EventHandler _mouseEnter1;
+				EventHandler _mouseLeave1;
+				EventHandler _click1;
 				Label _labelValue1;
-				_manon1 = Label1_MouseEnter;
-				_manoff1 = Label1_MouseLeave;
-				_clickoff1 = Label1_Click;
+				_mouseEnter1 = Label1_MouseEnter;
+				_mouseLeave1 = Label1_MouseLeave;
+				_click1 = Label1_Click;
 				_labelValue1 = _lblTypeOfImport;
 				if (_labelValue1 != null) {
-					_labelValue1.MouseEnter -= _manon1;
-					_labelValue1.MouseLeave -= _manoff1;
-					_labelValue1.Click -= _clickoff1;
+					_labelValue1.MouseEnter -= _mouseEnter1;
+					_labelValue1.MouseLeave -= _mouseLeave1;
+					_labelValue1.Click -= _click1;
 				}
 				_lblTypeOfImport = value;
 				_labelValue1 = _lblTypeOfImport;
 				if (_labelValue1 != null) {
-					_labelValue1.MouseEnter += _manon1;
-					_labelValue1.MouseLeave += _manoff1;
-					_labelValue1.Click += _clickoff1;
+					_labelValue1.MouseEnter += _mouseEnter1;
+					_labelValue1.MouseLeave += _mouseLeave1;
+					_labelValue1.Click += _click1;
 				}
 			}
 		}
@@ -198,25 +198,25 @@ namespace Lorrorio.OC.Import.Wizard.Controls
 		internal virtual Label lblTypeOfData {
 			get { return _lblTypeOfData; }
 			[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] set {
-				EventHandler _manon2;
-				EventHandler _manoff2;
-				EventHandler _clickoff2;
+				EventHandler _mouseEnter2;
+				EventHandler _mouseLeave2;
+				EventHandler _click2;
 				Label _labelValue2;
-				_manon2 = Label1_MouseEnter;
-				_manoff2 = Label1_MouseLeave;
-				_clickoff2 = Label1_Click;
+				_mouseEnter2 = Label1_MouseEnter;
+				_mouseLeave2 = Label1_MouseLeave;
+				_click2 = Label1_Click;
 				_labelValue2 = _lblTypeOfData;
 				if (_labelValue2 != null) {
-					_labelValue2.MouseEnter -= _manon2;
-					_labelValue2.MouseLeave -= _manoff2;
-					_labelValue2.Click -= _clickoff2;
+					_labelValue2.MouseEnter -= _mouseEnter2;
+					_labelValue2.MouseLeave -= _mouseLeave2;
+					_labelValue2.Click -= _click2;
 				}
 				_lblTypeOfData = value;
 				_labelValue2 = _lblTypeOfData;
 				if (_labelValue2 != null) {
-					_labelValue2.MouseEnter += _manon2;
-					_labelValue2.MouseLeave += _manoff2;
-					_labelValue2.Click += _clickoff2;
+					_labelValue2.MouseEnter += _mouseEnter2;
+					_labelValue2.MouseLeave += _mouseLeave2;
+					_labelValue2.Click += _click2;
 				}
 			}
 		}
@@ -225,25 +225,25 @@ namespace Lorrorio.OC.Import.Wizard.Controls
 		internal virtual Label lblParentRecord {
 			get { return _lblParentRecord; }
 			[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] set {
-				EventHandler _manon3;
-				EventHandler _manoff3;
-				EventHandler _clickoff3;
+				EventHandler _mouseEnter3;
+				EventHandler _mouseLeave3;
+				EventHandler _click3;
 				Label _labelValue3;
-				_manon3 = Label1_MouseEnter;
-				_manoff3 = Label1_MouseLeave;
-				_clickoff3 = Label1_Click;
+				_mouseEnter3 = Label1_MouseEnter;
+				_mouseLeave3 = Label1_MouseLeave;
+				_click3 = Label1_Click;
 				_labelValue3 = _lblParentRecord;
 				if (_labelValue3 != null) {
-					_labelValue3.MouseEnter -= _manon3;
-					_labelValue3.MouseLeave -= _manoff3;
-					_labelValue3.Click -= _clickoff3;
+					_labelValue3.MouseEnter -= _mouseEnter3;
+					_labelValue3.MouseLeave -= _mouseLeave3;
+					_labelValue3.Click -= _click3;
 				}
 				_lblParentRecord = value;
 				_labelValue3 = _lblParentRecord;
 				if (_labelValue3 != null) {
-					_labelValue3.MouseEnter += _manon3;
-					_labelValue3.MouseLeave += _manoff3;
-					_labelValue3.Click += _clickoff3;
+					_labelValue3.MouseEnter += _mouseEnter3;
+					_labelValue3.MouseLeave += _mouseLeave3;
+					_labelValue3.Click += _click3;
 				}
 			}
 		}
@@ -252,25 +252,25 @@ namespace Lorrorio.OC.Import.Wizard.Controls
 		internal virtual Label lblCustomLayout {
 			get { return _lblCustomLayout; }
 			[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] set {
-				EventHandler _manon4;
-				EventHandler _manoff4;
-				EventHandler _clickoff4;
+				EventHandler _mouseEnter4;
+				EventHandler _mouseLeave4;
+				EventHandler _click4;
 				Label _labelValue4;
-				_manon4 = Label1_MouseEnter;
-				_manoff4 = Label1_MouseLeave;
-				_clickoff4 = Label1_Click;
+				_mouseEnter4 = Label1_MouseEnter;
+				_mouseLeave4 = Label1_MouseLeave;
+				_click4 = Label1_Click;
 				_labelValue4 = _lblCustomLayout;
 				if (_labelValue4 != null) {
-					_labelValue4.MouseEnter -= _manon4;
-					_labelValue4.MouseLeave -= _manoff4;
-					_labelValue4.Click -= _clickoff4;
+					_labelValue4.MouseEnter -= _mouseEnter4;
+					_labelValue4.MouseLeave -= _mouseLeave4;
+					_labelValue4.Click -= _click4;
 				}
 				_lblCustomLayout = value;
 				_labelValue4 = _lblCustomLayout;
 				if (_labelValue4 != null) {
-					_labelValue4.MouseEnter += _manon4;
-					_labelValue4.MouseLeave += _manoff4;
-					_labelValue4.Click += _clickoff4;
+					_labelValue4.MouseEnter += _mouseEnter4;
+					_labelValue4.MouseLeave += _mouseLeave4;
+					_labelValue4.Click += _click4;
 				}
 			}
 		}
@@ -279,25 +279,25 @@ namespace Lorrorio.OC.Import.Wizard.Controls
 		internal virtual Label lblColumns {
 			get { return _lblColumns; }
 			[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] set {
-				EventHandler _manon5;
-				EventHandler _manoff5;
-				EventHandler _clickoff5;
+				EventHandler _mouseEnter5;
+				EventHandler _mouseLeave5;
+				EventHandler _click5;
 				Label _labelValue5;
-				_manon5 = Label1_MouseEnter;
-				_manoff5 = Label1_MouseLeave;
-				_clickoff5 = Label1_Click;
+				_mouseEnter5 = Label1_MouseEnter;
+				_mouseLeave5 = Label1_MouseLeave;
+				_click5 = Label1_Click;
 				_labelValue5 = _lblColumns;
 				if (_labelValue5 != null) {
-					_labelValue5.MouseEnter -= _manon5;
-					_labelValue5.MouseLeave -= _manoff5;
-					_labelValue5.Click -= _clickoff5;
+					_labelValue5.MouseEnter -= _mouseEnter5;
+					_labelValue5.MouseLeave -= _mouseLeave5;
+					_labelValue5.Click -= _click5;
 				}
 				_lblColumns = value;
 				_labelValue5 = _lblColumns;
 				if (_labelValue5 != null) {
-					_labelValue5.MouseEnter += _manon5;
-					_labelValue5.MouseLeave += _manoff5;
-					_labelValue5.Click += _clickoff5;
+					_labelValue5.MouseEnter += _mouseEnter5;
+					_labelValue5.MouseLeave += _mouseLeave5;
+					_labelValue5.Click += _click5;
 				}
 			}
 		}
@@ -306,25 +306,25 @@ namespace Lorrorio.OC.Import.Wizard.Controls
 		internal virtual Label lblValues {
 			get { return _lblValues; }
 			[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] set {
-				EventHandler _manon6;
-				EventHandler _manoff6;
-				EventHandler _clickoff6;
+				EventHandler _mouseEnter6;
+				EventHandler _mouseLeave6;
+				EventHandler _click6;
 				Label _labelValue6;
-				_manon6 = Label1_MouseEnter;
-				_manoff6 = Label1_MouseLeave;
-				_clickoff6 = Label1_Click;
+				_mouseEnter6 = Label1_MouseEnter;
+				_mouseLeave6 = Label1_MouseLeave;
+				_click6 = Label1_Click;
 				_labelValue6 = _lblValues;
 				if (_labelValue6 != null) {
-					_labelValue6.MouseEnter -= _manon6;
-					_labelValue6.MouseLeave -= _manoff6;
-					_labelValue6.Click -= _clickoff6;
+					_labelValue6.MouseEnter -= _mouseEnter6;
+					_labelValue6.MouseLeave -= _mouseLeave6;
+					_labelValue6.Click -= _click6;
 				}
 				_lblValues = value;
 				_labelValue6 = _lblValues;
 				if (_labelValue6 != null) {
-					_labelValue6.MouseEnter += _manon6;
-					_labelValue6.MouseLeave += _manoff6;
-					_labelValue6.Click += _clickoff6;
+					_labelValue6.MouseEnter += _mouseEnter6;
+					_labelValue6.MouseLeave += _mouseLeave6;
+					_labelValue6.Click += _click6;
 				}
 			}
 		}

@@ -15,13 +15,13 @@ namespace Lorrorio.Core.Net {
 
 		public ReturnCode StartDownload() {
 			if (String.IsNullOrEmpty(Url)) {
-				var notEntirelyRightException = new Exception("URL cannot be empty.");
-				return Log.Exception(notEntirelyRightException, base.MemberState);
+				var missingValue = new Exception("URL cannot be empty.");
+				return Log.Exception(missingValue, base.MemberState);
 			}
 
 			if (String.IsNullOrEmpty(FileName)) {
-				var notEntirelyRightException = new Exception("Destination file name cannot be empty.");
-				return Log.Exception(notEntirelyRightException, base.MemberState);
+				var missingValue = new Exception("Destination file name cannot be empty.");
+				return Log.Exception(missingValue, base.MemberState);
 			}
 
 			mWebClient.DownloadFileAsync(new Uri(Url), FileName);

@@ -19,19 +19,19 @@ namespace Lorrorio.Core.Net
 			using (System.Net.WebClient client = new System.Net.WebClient())
 			{
 				Log.Trace(uri, "destination", destination);
-				cDownloadTempFile met = new cDownloadTempFile(uri, Files.GetTempFileName("_tmp" + destination), destination);
+				cDownloadTempFile temp = new cDownloadTempFile(uri, Files.GetTempFileName("_tmp" + destination), destination);
 
 				try
 				{
-					client.DownloadFile(new System.Uri(uri), met.TempName);
+					client.DownloadFile(new System.Uri(uri), temp.TempName);
 					client.Encoding = Encoding.UTF8;
 
-					Files.SafeRename(met.TempName, met.DestName);
+					Files.SafeRename(temp.TempName, temp.DestName);
 				}
 				catch (Exception ex)
 				{
-					Log.Exception(ex, "destination", destination, "uri", uri, "tempFile", met?.TempName);
-					Files.SafeKill(met.TempName);
+					Log.Exception(ex, "destination", destination, "uri", uri, "tempFile", temp?.TempName);
+					Files.SafeKill(temp.TempName);
 					throw;
 				}
 			}

@@ -46,8 +46,8 @@ namespace Lorrorio.Core.Utility
 
             try
             {
-                var stillInUse = Marshal.ReleaseComObject(instance);
-                return Log.Trace(description, "ReferenceCount", stillInUse);
+                var referenceCount = Marshal.ReleaseComObject(instance);
+                return Log.Trace(description, "ReferenceCount", referenceCount);
             }
             catch (ArgumentException)
             {

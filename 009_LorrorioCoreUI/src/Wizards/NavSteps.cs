@@ -390,7 +390,7 @@ namespace Lorrorio.CoreUI.Wizards
         {
           return step;
         }
-        throw new KeyNotFoundException(zzHierarkey(key));
+        throw new KeyNotFoundException(zzKeyNotFoundMessage(key));
       }
     }
 
@@ -620,7 +620,7 @@ namespace Lorrorio.CoreUI.Wizards
     }
 
 
-    string zzHierarkey(string key)
+    string zzKeyNotFoundMessage(string key)
     {
       return "Could not locate key '" + key + "' in any child collection.";
     }
@@ -665,25 +665,25 @@ namespace Lorrorio.CoreUI.Wizards
     {
       Log.Trace("Adding NavStep", step.Name, "to", this.Name);
       mSteps.Add(step);
-      WelcomeToTheFamily(step);
+      zzAttachStep(step);
       return step;      
     }
 
     public void InsertBefore(NavStep instance, NavStep before)
     {      
       mSteps.InsertBefore(instance, before);
-      WelcomeToTheFamily(instance);            
+      zzAttachStep(instance);            
     }
 
 
     public void InsertAfter(NavStep step, NavStep after)
     {      
       mSteps.InsertAfter(step, after);
-      WelcomeToTheFamily(step);            
+      zzAttachStep(step);            
     }
 
 
-    void WelcomeToTheFamily(NavStep step)
+    void zzAttachStep(NavStep step)
     {
       // show the child your bedroom
       step.Parent = this;

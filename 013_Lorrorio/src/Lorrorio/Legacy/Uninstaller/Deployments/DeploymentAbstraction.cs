@@ -177,7 +177,7 @@ namespace Lorrorio.Legacy.Uninstaller.Deployments
             // MSI packages are removed before the VB6 uninstallers.
             UninstallComponents(msiPackages);
             UninstallComponents(uninstallers);
-            EatLeftovers();
+            RemoveLegacyLeftovers();
 
             // Success is judged by detecting the client again, not by the uninstallers' own
             // results.
@@ -196,25 +196,25 @@ namespace Lorrorio.Legacy.Uninstaller.Deployments
          }
       }
 
-      private void EatLeftovers()
+      private void RemoveLegacyLeftovers()
       {
          if (LegacyLeftovers == null) { return; }
 
          // Each leftover may be a file or a folder; missing ones are only traced.
-         foreach (var meal in LegacyLeftovers)
+         foreach (var leftover in LegacyLeftovers)
          {
-            DineAndDash(meal);
+            RemoveLeftover(leftover);
          }
       }
 
-      private ReturnCode DineAndDash(string meal)
+      private ReturnCode RemoveLeftover(string leftover)
       {
-         Log.Trace(meal);
-         if (File.Exists(meal)) { return Files.SafeKill(meal); }
+         Log.Trace(leftover);
+         if (File.Exists(leftover)) { return Files.SafeKill(leftover); }
 
-         if (Directory.Exists(meal)) { return Folder.SafeKill(meal); }
+         if (Directory.Exists(leftover)) { return Folder.SafeKill(leftover); }
 
-         return Log.Trace(meal, "Exists", false);
+         return Log.Trace(leftover, "Exists", false);
       }
 
       public bool IsInstalled
@@ -291,8 +291,8 @@ namespace Lorrorio.Legacy.Uninstaller.Deployments
             if ((line.StartsWith("ACTION: SharedFile:") || line.StartsWith("ACTION: PrivateFile:"))
                && (line.EndsWith(".msi\"")))
             {
-               var hopefullyAnMSIName = line.ExtractStrList(3, " ", "\"").UnQuote();
-               AddMSI(msiPackages, hopefullyAnMSIName);
+               var msiFile = line.ExtractStrList(3, " ", "\"").UnQuote();
+               AddMSI(msiPackages, msiFile);
             }
          }
       }

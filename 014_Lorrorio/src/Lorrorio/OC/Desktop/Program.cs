@@ -229,13 +229,13 @@ namespace Lorrorio.OC.Desktop
 
                 DirectoryInfo olDirectory = new DirectoryInfo(olFolderName);
                 string svStarterTitle = Constants.StarterTitle;
-                Common.FolderTab infofoFolder = new Common.FolderTab(svStarterTitle,
+                Common.FolderTab olStarterTab = new Common.FolderTab(svStarterTitle,
                                                         olDirectory,
                                                         Constants.StarterFileFilter,
                                                         Lorrorio.OC.Desktop.Properties.Resources.STO_Excel_Resized,
                                                         svStarterTitle);
-                Log.Trace(infofoFolder.ToObjectArray);
-                return infofoFolder;
+                Log.Trace(olStarterTab.ToObjectArray);
+                return olStarterTab;
             }
             catch (Exception e)
             {

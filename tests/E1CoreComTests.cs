@@ -15,7 +15,7 @@ using Xunit;
 namespace Lorrorio.Tests
 {
     /// <summary>
-    /// E1CoreCOM (002) as a VB6 client uses it: NetIntrinzk created by its ProgId, mail sent through
+    /// E1CoreCOM as a VB6 client uses it: NetIntrinzk created by its ProgId, mail sent through
     /// the SMTP stand-in (python3-aiosmtpd) on 127.0.0.1.
     /// </summary>
     public class E1CoreComTests

@@ -13,7 +13,7 @@ using Xunit;
 namespace Lorrorio.Tests
 {
     /// <summary>
-    /// The Function Selector (004) as an add-in calls it. xmlFunctions.xml comes from a web server on
+    /// The Function Selector as an add-in calls it. xmlFunctions.xml comes from a web server on
     /// 127.0.0.1 serving examples/function-selector/site, named by the common setting the class reads.
     /// </summary>
     public class FunctionSelectorTests : IClassFixture<FunctionSelectorTests.WebServer>

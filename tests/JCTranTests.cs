@@ -10,7 +10,7 @@ using Xunit;
 namespace Lorrorio.Tests
 {
     /// <summary>
-    /// Job cost batches (003) against the stand-in accounting host: stubs/Sage/host.sh seeds the
+    /// Job cost batches against the stand-in accounting host: stubs/Sage/host.sh seeds the
     /// shared directory and starts the PostgreSQL behind the "Timberline Data" driver.
     /// </summary>
     public class JCTranTests : IClassFixture<JCTranTests.Host>, IDisposable

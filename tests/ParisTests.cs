@@ -11,7 +11,7 @@ using Xunit;
 namespace Lorrorio.Tests
 {
     /// <summary>
-    /// The accounting host's dictionaries, data folders and settings (018) on the stand-in host that
+    /// The accounting host's dictionaries, data folders and settings on the stand-in host that
     /// stubs/Timberline/host.sh installs from tests/data/paris: files, registry values, the
     /// "Timberline Data" driver's tables and TSOBJECT.EXE.
     /// </summary>

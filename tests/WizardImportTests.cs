@@ -15,7 +15,7 @@ namespace Lorrorio.Tests
     using Excel = Microsoft.Office.Interop.Excel;
 
     /// <summary>
-    /// The Import Formula Wizard (017) as the Excel add-in calls it: ShowWizard on the formats of
+    /// The Import Formula Wizard as the Excel add-in calls it: ShowWizard on the formats of
     /// examples/wizard/formats and the invoice workbook of the host example, whose add-in answers the
     /// events. AP Invoice and GL Entry are licensed (0x21), JC Direct Cost is not.
     /// </summary>

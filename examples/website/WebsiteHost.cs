@@ -1,4 +1,4 @@
-// Host example for the desktop program (015): does the company web site's part. The programs read
+// Host example for the desktop program: does the company web site's part. The programs read
 // the web address, the SMTP server and the support page from the info file the site publishes
 // (Lorrorio.Core.Net.WebInfo: e1cfg.dat in the common resources folder, encrypted with the code's
 // own routine and key). `set` writes that file naming a web site and SMTP server; `show` prints

@@ -1,6 +1,6 @@
 // Stand-in for the DSOFile COM component (dsofile.dll), which reads a document's properties
 // without its program. It supplies the coclass OleDocumentProperties behind the DSOFile interfaces
-// 012 declares, and reads custom properties for real: from the OLE property set of a binary
+// Lorrorio.Excel.Clients.Automation declares, and reads custom properties for real: from the OLE property set of a binary
 // document (.xlt, .xls) and from docProps/custom.xml of a zip package (.xltx, .xltm).
 using System;
 using System.Collections;

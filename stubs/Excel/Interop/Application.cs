@@ -1,5 +1,5 @@
-// Stand-in for Excel's interop assembly: the Excel application, written from the callers in 011,
-// 012 and 017. It holds its workbooks in memory; it has no window and does no calculation.
+// Stand-in for Excel's interop assembly: the Excel application, written from the callers in Lorrorio.Excel,
+// Lorrorio.Excel.Clients.Automation and Lorrorio.OfficeConnector.Import.Wizard. It holds its workbooks in memory; it has no window and does no calculation.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

@@ -1,5 +1,5 @@
 // Stand-in for the Office object library's custom document properties (Microsoft.Office.Core),
-// written from the callers in 011: a workbook's named properties, held in memory.
+// written from the callers in Lorrorio.Excel: a workbook's named properties, held in memory.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

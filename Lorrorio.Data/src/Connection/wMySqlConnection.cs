@@ -406,7 +406,13 @@ namespace Lorrorio.Data.Connection
                 case ProviderDataType.Varchar:
                     enumValue = MySqlDbType.VarChar;
                     break;
-                case "point": case "linestring": case "polygon": case "multipoint": case "multilinestring": case "multipolygon": case "geometrycollection":
+                case "point":
+                case "linestring":
+                case "polygon":
+                case "multipoint":
+                case "multilinestring":
+                case "multipolygon":
+                case "geometrycollection":
                     enumValue = MySqlDbType.Geometry;
                     break;
                 default:

@@ -10,6 +10,7 @@ using Lorrorio.Core;
 using Lorrorio.Core.Collections;
 using Lorrorio.Core.Folders;
 using Lorrorio.Core.Reporting;
+using Lorrorio.Core.Utility;
 using Lorrorio.Core.Utility.Encryption;
 using Microsoft.Win32;
 using Xunit;
@@ -124,6 +125,15 @@ namespace Lorrorio.Tests
             string wrong = null;
             try { wrong = Decrypt.RijndaelBase64(secret, "wrong"); } catch (CryptographicException) { }
             Assert.NotEqual("Timesheet 42", wrong);
+        }
+
+        [Fact]
+        public void Files_TextSavedIsReadBackWithItsAccents()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "CoreTests-" + Guid.NewGuid().ToString("N") + ".txt");
+            Files.SaveTextToFile(file, "Café Zürich", true);
+            try { Assert.Equal("Café Zürich" + Environment.NewLine, Files.GetStringFromFile(file)); }
+            finally { File.Delete(file); }
         }
 
         [Fact]

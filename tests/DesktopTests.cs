@@ -270,6 +270,13 @@ namespace Lorrorio.Tests
                     Assert.Equal("2 items in", shown.Find<ToolStripStatusLabel>("toolStripStatusCountLabel").Text);
                 }
             }
+            // A folder gone before its tab is first shown gives an empty list.
+            using (var gone = new TempFolder())
+            {
+                Directory.Delete(gone.Path);
+                using (var shown = new ShownTab(gone.Path)) Assert.Empty(shown.Names);
+                Directory.CreateDirectory(gone.Path);
+            }
         }
 
         [Fact]

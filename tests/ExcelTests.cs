@@ -118,6 +118,11 @@ namespace Lorrorio.Tests
             Assert.Equal(20.0, (double)queryTable.ResultRange.Cells[2, 3].Value2);
             Excel.Worksheet sales = queryTable.Parent;
             Assert.Null(sales.Range["A3"].Value2);
+
+            object found = null;
+            string kind = "";
+            Assert.Equal(ReturnCode.Success, XLWorkbook.FindIntersectingObject(workbook, "Sales!B2", ref found, ref kind));
+            Assert.Same(queryTable, found);
         }
 
         [Fact]

@@ -99,14 +99,14 @@ namespace Lorrorio.Tests
             Assert.Equal(2, mApp.DataFolders.Count);
         }
 
-        cDatabase OpenSample()
+        cDatabase OpenSample(cApplication app = null)
         {
             var connection = new wAdodbConnection();
             connection.ConnectionString = "Driver={Timberline Data};DBQ=" + Sample + ";UID=jcuser;PWD=jcpass";
             connection.Open();
             cDatabase database;
             string message;
-            Assert.Equal(ReturnCode.Success, mApp.DataFolders.CreateFolder(Sample).OpenConnection(out database, connection, out message));
+            Assert.Equal(ReturnCode.Success, (app ?? mApp).DataFolders.CreateFolder(Sample).OpenConnection(out database, connection, out message));
             return database;
         }
 
@@ -123,6 +123,12 @@ namespace Lorrorio.Tests
             Assert.Equal("/tmp/lorrorio-timberline-reports", database.FileLocations["RPT"].Path);
             Assert.Equal(Sample, database.FileLocations["TXT"].Path);
             Assert.Equal("AP Automatic True|JC Manual False|GL None False", string.Join("|", database.Postings.Interfaces.ToList().Select(i => i.ModuleId + " " + i.PostMethod + " " + i.CreateEntries)));
+
+            // Without TS.NAM the defaults are still added.
+            string names = Path.Combine(mHost.System, "Misc", "TS.NAM");
+            File.Move(names, names + ".off");
+            try { Assert.Equal(Sample, OpenSample(new cApplication(null)).FileLocations["TXT"].Path); }
+            finally { File.Move(names + ".off", names); }
         }
 
         [Fact]
@@ -141,6 +147,8 @@ namespace Lorrorio.Tests
             Assert.Equal("PK-087-9099", formatted);
             Assert.Equal(ReturnCode.Fail, job.Validate("PK08790999", ref formatted, ref error));
             Assert.Contains("too long", error);
+            Assert.Equal(">??\\-???\\-????", job.InputMask());
+            Assert.Equal("087", job.SectionValue("pk0879099", 2));
             Assert.Equal("02-000|02-100 02-200 02-300", descriptions["%13"].ValueList.DefaultValue + "|" + string.Join(" ", descriptions["%13"].ValueList));
         }
 

@@ -42,7 +42,7 @@ namespace Lorrorio.Excel {
     public static ReturnCode FindIntersectingObject(
         Workbook ovWorkbook,
         string   svAddress, 
-        object   orObject, 
+        ref object orObject, 
         ref string srObjectDescription) {
   
       try {
@@ -57,8 +57,6 @@ namespace Lorrorio.Excel {
         if (XLQueryTable.FindIntersectingQueryTable(
                                            ovWorkbook, range, out queryTable)
                                           == ReturnCode.Success ) {
-          // orObject is passed by value, so this assignment is not seen by the caller; only
-          // srObjectDescription and the return code come back.
           orObject = queryTable;
           srObjectDescription = "query";
           return ReturnCode.Success; 

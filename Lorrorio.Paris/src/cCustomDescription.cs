@@ -371,7 +371,7 @@ namespace Lorrorio.Paris
 				{
 					if(iii == 0) { buf.Append(new string('?', this.ompSections[iii].Size - 1) + "?"); }
 					else { buf.Append(new string('?', this.ompSections[iii].Size)); }
-					if (iii < this.ompSections.Count) { buf.Append("\\" + this.ompSections[iii].Separator); }
+					if (iii < this.ompSections.Count - 1) { buf.Append("\\" + this.ompSections[iii].Separator); }
 				}
 			}
 			else
@@ -470,9 +470,9 @@ namespace Lorrorio.Paris
 				ilPos = 1;
 				if(ivSection>1)
 				{
-					for(int iii=0; iii<ivSection-2; iii++) ilPos = ilPos + ompSections[iii].Size + 1;
+					for(int iii=0; iii<ivSection-1; iii++) ilPos = ilPos + ompSections[iii].Size + 1;
 				}
-				ilLen = ompSections[ivSection].Size;
+				ilLen = ompSections[ivSection-1].Size;
 			}
 			else
 			{

@@ -477,7 +477,7 @@ namespace Lorrorio.Paris
 
                 for (llIndex = 0; llIndex < count; llIndex++)
                 {
-                    llRecordLoc = offset + (llIndex - 1) * 40;
+                    llRecordLoc = offset + llIndex * 40;
 
                     // Fields sit at fixed offsets within each 40-byte record: number +0, section
                     // +2, description +4 (15 bytes), size +32, separator +34, alignment +35,

@@ -195,9 +195,8 @@ namespace Lorrorio.Paris
         }
         
         /// <summary>
-        /// Builds one field per 52-byte record and totals the list items of drop-list and
-        /// option-button fields. eList fields are not counted here, unlike ReadListInfo, so the two
-        /// totals differ when eList fields exist.
+        /// Builds one field per 52-byte record and totals the list items of drop-list,
+        /// option-button and list fields, as ReadListInfo does.
         /// </summary>
         private ReturnCode ReadFieldData(wFile file, ref int lrFirstItem)
         {
@@ -227,7 +226,7 @@ namespace Lorrorio.Paris
                     
                     if(ltReturn != 0)
                         return ltReturn;
-                    if(lrField.DataType == cDictField.epdTSDataType.eDropList || lrField.DataType == cDictField.epdTSDataType.eOptionButton)
+                    if(lrField.DataType == cDictField.epdTSDataType.eDropList || lrField.DataType == cDictField.epdTSDataType.eOptionButton || lrField.DataType == cDictField.epdTSDataType.eList)
                     {
                         this.mListItemCount = this.mListItemCount + lrField.ListItemCount;
                     }
@@ -287,8 +286,8 @@ namespace Lorrorio.Paris
         } // ReadListInfo
         
         /// <summary>
-        /// Every drop-list or option field takes its items from the item string after those of the
-        /// fields before it.
+        /// Every drop-list, option or list field takes its items from the item string after those of
+        /// the fields before it.
         /// </summary>
         private ReturnCode ReadItems(string svItemData)
         {
@@ -300,7 +299,7 @@ namespace Lorrorio.Paris
                 int items = 0;
                 foreach (cDictField field in fields)
                 {
-                    if (field.DataType == cDictField.epdTSDataType.eDropList || field.DataType == cDictField.epdTSDataType.eOptionButton)
+                    if (field.DataType == cDictField.epdTSDataType.eDropList || field.DataType == cDictField.epdTSDataType.eOptionButton || field.DataType == cDictField.epdTSDataType.eList)
                     {
                         
                         vReturn = field.InitList(svItemData, items);

@@ -160,13 +160,13 @@ namespace Lorrorio.Paris
 
             try
             {
-                // A missing system directory or a missing TS.NAM is not an error. It returns
-                // success before the defaults are added.
-                if (!cApplication.SystemDirectoryExists()) return ReturnCode.Success;
+                // A missing system directory or a missing TS.NAM is not an error; only the defaults
+                // are added then.
+                if (!cApplication.SystemDirectoryExists()) return AddMissingFileTypes(ovDb);
 
                 slFileName = @"Misc\TS.NAM";
                 slFileName = Files.QualifyPath(slFileName, cApplication.ApplicationDataDirectory);
-                if (!System.IO.File.Exists(slFileName)) return ReturnCode.Success;
+                if (!System.IO.File.Exists(slFileName)) return AddMissingFileTypes(ovDb);
 
                 using (var wFile = new wFile(slFileName))
                 {

@@ -4,7 +4,7 @@ namespace ADODB
 {
 	public enum ObjectStateEnum { adStateClosed = 0, adStateOpen = 1 }
 
-	public enum ParameterDirectionEnum { adParamInput = 1 }
+	public enum ParameterDirectionEnum { adParamInput = 1, adParamOutput = 2 }
 
 	public enum ParameterAttributesEnum { adParamNullable = 64 }
 

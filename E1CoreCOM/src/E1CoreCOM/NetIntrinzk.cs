@@ -115,12 +115,14 @@ namespace E1CoreCOM
                 // title differs, so the short title of the first call stays in effect.
                 if (AppTitle == mLongTitle && AppFamily == mAppFamily)
                     return;
+                // Runs under the lock so that concurrent COM callers cannot interleave the cached
+                // titles with the helper's one-time setup. The titles are cached only once the helper
+                // succeeds, so a call after a failure retries it.
+                if (!CommonSource.CoreHelper.Initialize(AppFamily, AppTitle, ShortTitle))
+                    return;
                 mAppFamily = AppFamily;
                 mLongTitle = AppTitle;
                 mShortTitle = ShortTitle;
-                // Runs under the lock so that concurrent COM callers cannot interleave the cached
-                // titles with the helper's one-time setup.
-                CommonSource.CoreHelper.Initialize(AppFamily, AppTitle, ShortTitle);
             }
         }
 

@@ -524,7 +524,7 @@ namespace Lorrorio.Core.Utility
                 // File length is read separately here and in OpenFile; a file that changes size in
                 // between can be read short or past its end.
                 byte[] array = ReadAllBytes(handle, Microsoft.VisualBasic.FileSystem.FileLen(filePath));
-                // Decoding as ASCII turns any byte above 127 into '?'.
+                // Decoded as UTF-8, the encoding SaveTextToFile writes.
                 return ByteArrayToAscii(array);
             }
             catch (Exception exc)
@@ -567,7 +567,7 @@ namespace Lorrorio.Core.Utility
 
         private static string ByteArrayToAscii(System.Byte[] array)
         {
-            return System.Text.Encoding.ASCII.GetString((System.Byte[])array);
+            return System.Text.Encoding.UTF8.GetString((System.Byte[])array);
         }
     }
 }

@@ -269,9 +269,8 @@ namespace Lorrorio.Data.Connection
         {
             _Command cmd = (ADODB.Command)command;
             ADODB.Parameter param = cmd.CreateParameter(paramName, (ADODB.DataTypeEnum)dataType, ADODB.ParameterDirectionEnum.adParamInput, size, Type.Missing);
-            // The parameter is already created as input, so a false isInputType does not change
-            // its direction.
-            if(isInputType) param.Direction = ADODB.ParameterDirectionEnum.adParamInput;
+            // The parameter is created as input; a false isInputType makes it an output parameter.
+            if(!isInputType) param.Direction = ADODB.ParameterDirectionEnum.adParamOutput;
             // OR keeps any attributes the provider set and only adds nullability.
             if (isNullable) param.Attributes = param.Attributes | (int)ADODB.ParameterAttributesEnum.adParamNullable;
             cmd.Parameters.Append(param);
@@ -309,9 +308,9 @@ namespace Lorrorio.Data.Connection
         public override Object ExecuteScalar(object command, string column)
         {
             ADODB.Recordset rec = Execute(command);
-            // RecordCount is -1 when the provider cannot count rows, and -1 also passes this
-            // non-zero test, so the field is then read directly.
-            if (rec.RecordCount != 0) return rec.Fields[column].Value;
+            // RecordCount is -1 when the provider cannot count rows, so EOF tells whether a row
+            // came back.
+            if (rec.RecordCount != 0 && !rec.EOF) return rec.Fields[column].Value;
 
             return null; // not found
         }

@@ -11,7 +11,7 @@ def put(buf, pos, data):
 def text(s, n):
     return s.encode('ascii')[:n].ljust(n, b'\0')
 
-ALPHA, NUMERIC, DATE, OPTION, DROPLIST = 0, 1, 3, 7, 9
+ALPHA, NUMERIC, DATE, OPTION, LIST, DROPLIST = 0, 1, 3, 7, 8, 9
 
 def field(name, desc, kind, length=0, decimals=0, fmt=0, items=0, custom=0,
           readable=True, writeable=False, required=False, hidden=False, upper=False, signed=False, commas=False):
@@ -26,10 +26,11 @@ def field(name, desc, kind, length=0, decimals=0, fmt=0, items=0, custom=0,
     f[42] = (1 if writeable else 0) | (16 if required else 0)
     if kind == ALPHA: f[46] = 4 if upper else 0
     if kind == NUMERIC: f[46] = decimals; f[47] = (1 if signed else 0) | (8 if commas else 0)
-    if kind in (OPTION, DROPLIST): put(f, 46, struct.pack('<h', items))
+    if kind in (OPTION, LIST, DROPLIST): put(f, 46, struct.pack('<h', items))
     return f
 
 headers = [("Job common", [field("JCMP", "Company code", ALPHA, 3, upper=True),
+                           field("JAREA", "Area", LIST, 5, items=2),
                            field("JSTAT", "Status", DROPLIST, 6, items=2)])]
 records = [  # description, primary key name, flags (notes, hidden, ODBC createable), key field count, fields
     ("Job", "Job", (1, 0, 4), 1,
@@ -45,7 +46,7 @@ records = [  # description, primary key name, flags (notes, hidden, ODBC createa
       field("CTYPE", "Cost type", OPTION, 8, items=2),
       field("CMEMO", "Memo", ALPHA, 20, hidden=True)])]
 altkeys = [("Job by type", 1, ["JTYPE", "JOB"])]  # name, record number, fields
-items = ["O", "Open", "C", "Closed", "R", "Residential", "C", "Commercial", "G", "Government",
+items = ["N", "North", "S", "South", "O", "Open", "C", "Closed", "R", "Residential", "C", "Commercial", "G", "Government",
          "F", "Fixed price", "T", "Time and materials", "L", "Labor", "M", "Material"]
 
 def dictionary():

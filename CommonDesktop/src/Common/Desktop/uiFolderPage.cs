@@ -251,8 +251,11 @@ namespace Lorrorio.Common.Desktop
                 AddSortImages(imageList);
                 DirectoryInfo reportsDirectory = new DirectoryInfo(mFolderPage.FolderPath);
 
-                foreach (FileInfo file in reportsDirectory.GetFiles(mFolderPage.FileFilter))
-                    AddImageToListInvoke(useSmall, imageList, file);
+                // A missing folder has no files and gets only the sort images, as LoadFileList then
+                // shows an empty list.
+                if (reportsDirectory.Exists)
+                    foreach (FileInfo file in reportsDirectory.GetFiles(mFolderPage.FileFilter))
+                        AddImageToListInvoke(useSmall, imageList, file);
 
                 return imageList;
             }
@@ -538,6 +541,9 @@ namespace Lorrorio.Common.Desktop
         void AddFileWatcher()
         {
             try {
+                // A missing folder cannot be watched; LoadFileList shows it as an empty list.
+                if (!Directory.Exists(mFolderPage.FolderPath))
+                    return;
                 fileWatcher = new FileSystemWatcher();
                 fileWatcher.Path = mFolderPage.FolderPath;
                 // Only Created, Deleted and Renamed are subscribed below, so a change to an

@@ -869,12 +869,13 @@ namespace Lorrorio.Common.FunctionSelector
             {
                 string slCurrentFunctionSelected = trvFunctions.SelectedNode.Text;
 
-                // The page is loaded before the new name is saved. SelectedFunction also drives
-                // the highlight and what Insert returns.
-                zzBrowsePage(slCurrentFunctionSelected);
-
                 // Store our newly selected function string so we can re-apply the selected color hilight next time this form is opened.
+                // The name is saved before the page is loaded, as webBrowser_Navigating lets only
+                // the selected function's page through. SelectedFunction also drives the highlight
+                // and what Insert returns.
                 SelectedFunction = slCurrentFunctionSelected;
+
+                zzBrowsePage(slCurrentFunctionSelected);
             }
             catch (Exception ex)
             {
